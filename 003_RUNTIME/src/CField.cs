@@ -1,0 +1,169 @@
+using System;
+
+public class CField : RUNTIME.DATABASE.ICField
+{
+    private string _name;
+    private string _alias;
+    private bool _primary;
+    private bool _identity;
+    private bool _allowNull;
+    private string _formulaFunction;
+    private string _datatypeName;
+    private System.Type _datatype;
+    private int _length;
+    private int _precision;
+    private int _scale;
+    private int _seed;
+    private int _increament;
+    private string _default;
+    private string _defaultNoBracket;
+
+    public string Name
+    {
+        get { return _name; }
+        set { _name = value; }
+    }
+
+    public string NameBracket
+    { get { return string.Format("[{0}]", _name); } }
+
+    public string Alias
+    {
+        get { return _alias; }
+        set { _alias = value; }
+    }
+
+    public string AliasBracket
+    { get { return string.Format("[{0}]", _alias); } }
+
+    public bool Primary
+    {
+        get { return _primary; }
+        set { _primary = value; }
+    }
+
+    public string FormulaFunction
+    {
+        get { return _formulaFunction; }
+        set { _formulaFunction = value; }
+    }
+
+    public System.Type Datatype
+    {
+        get { return _datatype; }
+        set { _datatype = value; }
+    }
+
+    public bool Identity
+    {
+        get { return _identity; }
+        set { _identity = value; }
+    }
+
+    public bool AllowNull
+    {
+        get { return _allowNull; }
+        set { _allowNull = value; }
+    }
+
+    public bool Formula
+    { get { return _formulaFunction != ""; } }
+
+    public int Length
+    {
+        get { return _length; }
+        set { _length = value; }
+    }
+
+    public int Precision
+    {
+        get { return _precision; }
+        set { _precision = value; }
+    }
+
+    public int Scale
+    {
+        get { return _scale; }
+        set { _scale = value; }
+    }
+
+    public int Seed
+    {
+        get { return _seed; }
+        set { _seed = value; }
+    }
+
+    public int Increament
+    {
+        get { return _increament; }
+        set { _increament = value; }
+    }
+
+    public string Default
+    {
+        get { return _default; }
+        set { _default = value; }
+    }
+
+    public string DataTypeName
+    {
+        get { return _datatypeName; }
+        set { _datatypeName = value; }
+    }
+
+    public string SizeFormated
+    {
+        get { return GetSQLSize(_datatypeName, _length.ToString(), _precision.ToString(), _scale.ToString()); }
+    }
+
+    public string NameWithoutSpace
+    {
+        get { return _name.Replace(" ", "_"); }
+    }
+
+    public string NameVariable
+    {
+        get { return string.Format("@{0}", NameWithoutSpace); }
+    }
+
+    public string DefaultNoBracket
+    {
+        get { return _defaultNoBracket; }
+        set { _defaultNoBracket = value; }
+    }
+
+    private string GetSQLSize(string SQLDataTypeName, string length, string precision, string scale)
+    {
+        try
+        {
+            switch (SQLDataTypeName)
+            {
+                case "char":
+                case "nchar":
+                case "ntext":
+                case "nvarchar":
+                case "sysname":
+                case "text":
+                case "varchar":
+                    return string.Format("({0})", length);
+
+                case "decimal":
+                case "float":
+                case "money":
+                case "numeric":
+                case "real":
+                case "smallmoney":
+                    return string.Format("({0},{1})", precision, scale);
+
+                default:
+                    return "";
+
+            }
+        }
+        catch (Exception e)
+        {
+            RUNTIME.CRuntime.MsgError(e);
+            return "";
+        }
+    }
+}
