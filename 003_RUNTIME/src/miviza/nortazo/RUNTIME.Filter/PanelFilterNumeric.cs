@@ -7,7 +7,6 @@ using C1.Win.C1Input;
 using COMPONENT.CONTROLS;
 using System.Data;
 using RUNTIME.CONTROLS;
-using RUNTIME.Global;
 
 namespace RUNTIME.Filter
 {

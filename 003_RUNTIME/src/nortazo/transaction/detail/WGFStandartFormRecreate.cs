@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Resources;
 using RUNTIME;
 using RUNTIME.DATABASE;
-using RUNTIME.LOGIN;
 
 namespace RUNTIME.INHERITANCE
 {

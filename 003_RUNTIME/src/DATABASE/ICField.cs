@@ -1,0 +1,10 @@
+namespace RUNTIME.DATABASE
+{
+	public interface ICField
+	{
+	}
+
+	public interface ICProperty
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace RUNTIME.BROWSE
+{
+    public interface IBrowse
+    {
+        string MaxRow { get; set; }
+        string BrowseScriptEncapsulated { get; }
+    }
+}

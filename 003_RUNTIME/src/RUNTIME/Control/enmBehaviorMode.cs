@@ -1,0 +1,9 @@
+namespace COMPONENT.CONTROLS
+{
+    public enum enmBehaviorMode
+    {
+        wgInput,
+        wgBrowse,
+        wgSemiBrowse
+    }
+}
