@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 using CrystalDecisions.Windows.Forms;
-using CrystalDecisions.Shared;
 
 namespace RUNTIME.INHERITANCE
 {
