@@ -38,7 +38,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 	{
 		public LoadSaveReportException(string message) : base(message)
 		{
-			Source = "CrystalDecisions.CrystalReports.Engine";
 		}
 	}
 }
