@@ -50,7 +50,6 @@ namespace C1.Win.C1Input
             {
                 _value = ToDataType(value);
                 ShowValue();
-                OnValueChanged(EventArgs.Empty);
             }
         }
 
@@ -103,13 +102,6 @@ namespace C1.Win.C1Input
         {
             get { return _disableOnNoData; }
             set { _disableOnNoData = value; }
-        }
-
-        public event EventHandler ValueChanged;
-
-        protected virtual void OnValueChanged(EventArgs e)
-        {
-            if (ValueChanged != null) ValueChanged(this, e);
         }
 
         #region Value and text
@@ -185,7 +177,6 @@ namespace C1.Win.C1Input
             _editing = false;
             ShowValue();
             base.OnLeave(e);
-            OnValueChanged(EventArgs.Empty);
         }
 
         protected override void OnKeyPress(KeyPressEventArgs e)
