@@ -25,8 +25,8 @@ namespace Tests {
 		public void FormCollectionHoldsEachFormWithItsSize() {
 			PrinterSettings.PaperSizeCollection forms = PF.GetPaperFormIDCollection(Printer);
 			Assert.Equal(3, forms.Count);
-			// Sizes as the code converts them: thousandths of a millimetre to thousandths of an inch.
-			Assert.Equal(new[] { "Letter:8500x11000", "A4:8268x11693", "Envelope #10:4125x9500" },
+			// PaperSize holds hundredths of an inch.
+			Assert.Equal(new[] { "Letter:850x1100", "A4:827x1169", "Envelope #10:412x950" },
 				new[] { forms[0], forms[1], forms[2] }.Select(f => f.PaperName + ":" + f.Width + "x" + f.Height));
 		}
 

@@ -54,8 +54,8 @@ namespace PrinterFunction
 					StrCpy(ref PaperNameString, Buffer[8 * i + 1]); // Copy the first one to the string
 					Forms[i].PaperName = PaperNameString;
 
-					Forms[i].Width = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 2] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.ThousandthsOfAnInch)));
-					Forms[i].Height = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 3] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.ThousandthsOfAnInch)));
+					Forms[i].Width = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 2] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms[i].Height = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 3] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
 				}
 
 				ClosePrinter(hPrinter);
@@ -134,8 +134,8 @@ namespace PrinterFunction
 					PaperNameString = Forms.PaperName;
 					StrCpy(ref PaperNameString, Buffer[8 * i + 1]); // Copy the first one to the string
 					Forms.PaperName = PaperNameString;
-					Forms.Width = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 2] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.ThousandthsOfAnInch)));
-					Forms.Height = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 3] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.ThousandthsOfAnInch)));
+					Forms.Width = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 2] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms.Height = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 3] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
 
 					if (i + 1 == FormID)
 					{
