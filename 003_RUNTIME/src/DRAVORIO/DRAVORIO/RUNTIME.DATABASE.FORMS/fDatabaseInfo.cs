@@ -1,0 +1,276 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Data;
+using RUNTIME.CONTROLS;
+
+namespace RUNTIME.DATABASE.FORMS
+{
+	/// <summary>
+	/// Dialog Database Information : Nama Server, User Name, Password dan Nama Database.
+	/// </summary>
+	[Description("Form ini akan mengembalikan dialog result : OK = Connect ; Cancel = batal.")]
+	public class fDatabaseInfo : System.Windows.Forms.Form
+	{
+		private RUNTIME.CONTROLS.EVRETIALabel evretiaLabelServerName;
+		private RUNTIME.CONTROLS.EVRETIATextbox evretiaTextboxServerName;
+		private RUNTIME.CONTROLS.EVRETIALabel evretiaLabelUserName;
+		private RUNTIME.CONTROLS.EVRETIATextbox evretiaTextboxUserName;
+		private RUNTIME.CONTROLS.EVRETIALabel evretiaLabelPassword;
+		private RUNTIME.CONTROLS.EVRETIAPassword evretiaPassword;
+		private RUNTIME.CONTROLS.EVRETIALabel evretiaLabelDatabaseName;
+		private COMPONENT.CONTROLS.EVRETIACombo evretiaComboDatabaseName;
+		private COMPONENT.CONTROLS.EVRETIAButton btnOK;
+		private COMPONENT.CONTROLS.EVRETIAButton btnCancel;
+		private System.ComponentModel.Container components = null;
+		private DataSet _databaseLists;
+
+		public fDatabaseInfo()
+		{
+			InitializeComponent();
+		}
+
+		/// <summary>
+		/// Nama server.
+		/// </summary>
+		public string ServerName
+		{
+			get{ return evretiaTextboxServerName.Text; }
+			set{ evretiaTextboxServerName.Text = value; }
+		}
+
+		/// <summary>
+		/// User name untuk masuk ke server.
+		/// </summary>
+		public string UserName
+		{
+			get{ return evretiaTextboxUserName.Text; }
+			set{ evretiaTextboxUserName.Text = value; }
+		}
+
+		/// <summary>
+		/// Password untuk masuk ke server.
+		/// </summary>
+		public string Password
+		{
+			get{ return evretiaPassword.Text; }
+			set{ evretiaPassword.Text = value; }
+		}
+
+		/// <summary>
+		/// Nama database yang akan diakses.
+		/// </summary>
+		public string DatabaseName
+		{
+			get{ return evretiaComboDatabaseName.Text; }
+			set{ evretiaComboDatabaseName.Text = value; }
+		}
+
+		/// <summary>
+		/// Daftar nama database (kolom pertama tabel pertama) yang bisa dipilih.
+		/// </summary>
+		public DataSet DatabaseLists
+		{
+			get{ return _databaseLists; }
+			set
+			{
+				string lDatabaseName		= DatabaseName;
+				_databaseLists				= value;
+				evretiaComboDatabaseName.Items.Clear();
+				if (CRuntime.IsValidDataSet(value))
+					foreach (DataRow lRow in value.Tables[0].Rows)
+						evretiaComboDatabaseName.Items.Add(lRow[0] + "");
+				DatabaseName				= lDatabaseName;
+			}
+		}
+
+		/// <summary>
+		/// Mengunci informasi server (Nama Server, User Name dan Password) sehingga hanya database yang bisa dipilih.
+		/// </summary>
+		/// <param name="Lock">True apabila informasi server dikunci.</param>
+		public void LockServerInformations(bool Lock)
+		{
+			evretiaTextboxServerName.Enabled	= !Lock;
+			evretiaTextboxUserName.Enabled		= !Lock;
+			evretiaPassword.Enabled				= !Lock;
+			if (Lock)
+				ActiveControl					= evretiaComboDatabaseName;
+		}
+
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if(components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.evretiaLabelServerName = new RUNTIME.CONTROLS.EVRETIALabel();
+			this.evretiaTextboxServerName = new RUNTIME.CONTROLS.EVRETIATextbox();
+			this.evretiaLabelUserName = new RUNTIME.CONTROLS.EVRETIALabel();
+			this.evretiaTextboxUserName = new RUNTIME.CONTROLS.EVRETIATextbox();
+			this.evretiaLabelPassword = new RUNTIME.CONTROLS.EVRETIALabel();
+			this.evretiaPassword = new RUNTIME.CONTROLS.EVRETIAPassword();
+			this.evretiaLabelDatabaseName = new RUNTIME.CONTROLS.EVRETIALabel();
+			this.evretiaComboDatabaseName = new COMPONENT.CONTROLS.EVRETIACombo();
+			this.btnOK = new COMPONENT.CONTROLS.EVRETIAButton();
+			this.btnCancel = new COMPONENT.CONTROLS.EVRETIAButton();
+			this.SuspendLayout();
+			// 
+			// evretiaLabelServerName
+			// 
+			this.evretiaLabelServerName.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold);
+			this.evretiaLabelServerName.Location = new System.Drawing.Point(12, 15);
+			this.evretiaLabelServerName.Name = "evretiaLabelServerName";
+			this.evretiaLabelServerName.TabIndex = 0;
+			this.evretiaLabelServerName.Text = "&Server :";
+			// 
+			// evretiaTextboxServerName
+			// 
+			this.evretiaTextboxServerName.Location = new System.Drawing.Point(110, 12);
+			this.evretiaTextboxServerName.Name = "evretiaTextboxServerName";
+			this.evretiaTextboxServerName.SelectionLine = 0;
+			this.evretiaTextboxServerName.Size = new System.Drawing.Size(192, 20);
+			this.evretiaTextboxServerName.TabIndex = 1;
+			this.evretiaTextboxServerName.Text = "";
+			// 
+			// evretiaLabelUserName
+			// 
+			this.evretiaLabelUserName.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold);
+			this.evretiaLabelUserName.Location = new System.Drawing.Point(12, 39);
+			this.evretiaLabelUserName.Name = "evretiaLabelUserName";
+			this.evretiaLabelUserName.TabIndex = 2;
+			this.evretiaLabelUserName.Text = "&User Name :";
+			// 
+			// evretiaTextboxUserName
+			// 
+			this.evretiaTextboxUserName.Location = new System.Drawing.Point(110, 36);
+			this.evretiaTextboxUserName.Name = "evretiaTextboxUserName";
+			this.evretiaTextboxUserName.SelectionLine = 0;
+			this.evretiaTextboxUserName.Size = new System.Drawing.Size(192, 20);
+			this.evretiaTextboxUserName.TabIndex = 3;
+			this.evretiaTextboxUserName.Text = "";
+			// 
+			// evretiaLabelPassword
+			// 
+			this.evretiaLabelPassword.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold);
+			this.evretiaLabelPassword.Location = new System.Drawing.Point(12, 63);
+			this.evretiaLabelPassword.Name = "evretiaLabelPassword";
+			this.evretiaLabelPassword.TabIndex = 4;
+			this.evretiaLabelPassword.Text = "&Password :";
+			// 
+			// evretiaPassword
+			// 
+			this.evretiaPassword.Location = new System.Drawing.Point(110, 60);
+			this.evretiaPassword.Name = "evretiaPassword";
+			this.evretiaPassword.SelectionLine = 0;
+			this.evretiaPassword.Size = new System.Drawing.Size(192, 21);
+			this.evretiaPassword.TabIndex = 5;
+			this.evretiaPassword.Text = "";
+			// 
+			// evretiaLabelDatabaseName
+			// 
+			this.evretiaLabelDatabaseName.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold);
+			this.evretiaLabelDatabaseName.Location = new System.Drawing.Point(12, 87);
+			this.evretiaLabelDatabaseName.Name = "evretiaLabelDatabaseName";
+			this.evretiaLabelDatabaseName.TabIndex = 6;
+			this.evretiaLabelDatabaseName.Text = "&Database :";
+			// 
+			// evretiaComboDatabaseName
+			// 
+			this.evretiaComboDatabaseName.Location = new System.Drawing.Point(110, 84);
+			this.evretiaComboDatabaseName.Name = "evretiaComboDatabaseName";
+			this.evretiaComboDatabaseName.Size = new System.Drawing.Size(192, 21);
+			this.evretiaComboDatabaseName.TabIndex = 7;
+			// 
+			// btnOK
+			// 
+			this.btnOK.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Bold);
+			this.btnOK.ForeColor = System.Drawing.Color.Teal;
+			this.btnOK.Location = new System.Drawing.Point(110, 116);
+			this.btnOK.Name = "btnOK";
+			this.btnOK.TabIndex = 8;
+			this.btnOK.Text = "&Connect";
+			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+			// 
+			// btnCancel
+			// 
+			this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.btnCancel.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Bold);
+			this.btnCancel.ForeColor = System.Drawing.Color.Teal;
+			this.btnCancel.Location = new System.Drawing.Point(207, 116);
+			this.btnCancel.Name = "btnCancel";
+			this.btnCancel.TabIndex = 9;
+			this.btnCancel.Text = "&Cancel";
+			// 
+			// fDatabaseInfo
+			// 
+			this.AcceptButton = this.btnOK;
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 14);
+			this.CancelButton = this.btnCancel;
+			this.ClientSize = new System.Drawing.Size(314, 151);
+			this.Controls.Add(this.evretiaLabelServerName);
+			this.Controls.Add(this.evretiaTextboxServerName);
+			this.Controls.Add(this.evretiaLabelUserName);
+			this.Controls.Add(this.evretiaTextboxUserName);
+			this.Controls.Add(this.evretiaLabelPassword);
+			this.Controls.Add(this.evretiaPassword);
+			this.Controls.Add(this.evretiaLabelDatabaseName);
+			this.Controls.Add(this.evretiaComboDatabaseName);
+			this.Controls.Add(this.btnOK);
+			this.Controls.Add(this.btnCancel);
+			this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Name = "fDatabaseInfo";
+			this.ShowInTaskbar = false;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Text = "Database Information";
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+
+		private void btnOK_Click(object sender, System.EventArgs e)
+		{
+			if (evretiaTextboxServerName.Text == "")
+			{
+				CRuntime.MsgWarning(CMessages.MSG_SERVER_NAME_EMPTY);
+				evretiaTextboxServerName.Focus();
+				return;
+			}
+			if (evretiaTextboxUserName.Text == "")
+			{
+				CRuntime.MsgWarning(CMessages.MSG_SERVER_USERNAME_EMPTY);
+				evretiaTextboxUserName.Focus();
+				return;
+			}
+			if (evretiaPassword.Text == "")
+			{
+				CRuntime.MsgWarning(CMessages.MSG_SERVER_PASSWORD_EMPTY);
+				evretiaPassword.Focus();
+				return;
+			}
+			if (evretiaComboDatabaseName.Text == "")
+			{
+				CRuntime.MsgWarning(CMessages.MSG_DATABASE_NAME_EMPTY);
+				evretiaComboDatabaseName.Focus();
+				return;
+			}
+			DialogResult = DialogResult.OK;
+		}
+	}
+}

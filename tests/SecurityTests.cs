@@ -1,0 +1,182 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using RUNTIME;
+using RUNTIME.DATABASE;
+using RUNTIME.DATABASE.FORMS;
+using RUNTIME.SECURITY;
+using Xunit;
+
+namespace Tests {
+	// R1: connection settings kept encrypted; the server and database dialogs refuse empty fields.
+	public class SecurityTests {
+		[Fact]
+		public void ConnectionSettingsAreSavedEncryptedAndLoadBack() {
+			CConnection.ServerName = "srv\\SQL2005"; CConnection.UserName = "sa"; CConnection.Password = "Rahasia!"; CConnection.DatabaseName = "sales";
+			try {
+				Assert.True(CConnection.SaveDatabaseInformations());
+				string saved = "" + CRuntime.GetSetting("Connection", "Password");
+				Assert.NotEqual("Rahasia!", saved);
+				Assert.Equal("Rahasia!", CSecurity.Decrypt(saved));
+				CConnection.ServerName = CConnection.UserName = CConnection.Password = CConnection.DatabaseName = "";
+				Assert.True(CConnection.LoadDatabaseInformations());
+				Assert.Equal("srv\\SQL2005|sa|Rahasia!|sales", CConnection.ServerName + "|" + CConnection.UserName + "|" + CConnection.Password + "|" + CConnection.DatabaseName);
+			} finally {
+				// empty settings are skipped on load, so the other tests see none
+				CConnection.ServerName = CConnection.UserName = CConnection.Password = CConnection.DatabaseName = "";
+				CConnection.SaveDatabaseInformations();
+			}
+			Assert.Equal("", CSecurity.Decrypt(""));
+			Assert.Equal("", CSecurity.Decrypt(null));
+		}
+
+		[Fact]
+		public void ServerDialogRefusesEmptyFields() {
+			using (fServerInfo f = new fServerInfo()) {
+				f.Show();
+				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, UI.Click(f, "btnOK"));
+				f.ServerName = "srv";
+				Assert.Equal(CMessages.MSG_SERVER_USERNAME_EMPTY, UI.Click(f, "btnOK"));
+				f.UserName = "sa";
+				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, UI.Click(f, "btnOK"));
+				Assert.Equal(DialogResult.None, f.DialogResult);
+				f.Password = "pw";
+				Assert.Null(UI.Click(f, "btnOK"));
+				Assert.Equal(DialogResult.OK, f.DialogResult);
+			}
+		}
+
+		[Fact]
+		public void DatabaseDialogListsDatabasesLocksServerAndRefusesEmptyFields() {
+			DataSet lists = new DataSet();
+			lists.Tables.Add().Columns.Add("name");
+			lists.Tables[0].Rows.Add("master");
+			lists.Tables[0].Rows.Add("sales");
+			using (fDatabaseInfo f = new fDatabaseInfo()) {
+				// the order CConnection.ShowDatabaseInformations uses
+				f.ServerName = "srv"; f.UserName = "sa"; f.DatabaseName = "sales";
+				f.DatabaseLists = lists;
+				f.LockServerInformations(true);
+				f.Show();
+				Assert.Equal("sales", f.DatabaseName);
+				Assert.Equal(2, ((ComboBox)UI.Field(f, "evretiaComboDatabaseName")).Items.Count);
+				Assert.False(((Control)UI.Field(f, "evretiaTextboxServerName")).Enabled);
+				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, UI.Click(f, "btnOK"));
+				f.Password = "pw"; f.DatabaseName = "";
+				Assert.Equal(CMessages.MSG_DATABASE_NAME_EMPTY, UI.Click(f, "btnOK"));
+				f.ServerName = "";
+				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, UI.Click(f, "btnOK"));
+				Assert.Equal(DialogResult.None, f.DialogResult);
+				f.ServerName = "srv"; f.DatabaseName = "master";
+				Assert.Null(UI.Click(f, "btnOK"));
+				Assert.Equal(DialogResult.OK, f.DialogResult);
+			}
+		}
+	}
+
+	// R2, R3: login against the users table that SECURITY/Users.sql creates, on the SQL Server stand-in.
+	[Collection("SqlServer")]
+	public class SecurityLoginTests {
+		readonly SqlServerFixture db;
+		public SecurityLoginTests(SqlServerFixture db) { this.db = db; }
+
+		void UseUsersDatabase(string name) {
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!Directory.Exists(Path.Combine(dir, "003_RUNTIME"))) dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+			db.CreateDatabase(name, File.ReadAllText(Path.Combine(dir, "003_RUNTIME/src/SECURITY/Users.sql")));
+			CConnection.ServerName = db.Server; CConnection.UserName = db.User; CConnection.Password = db.Password; CConnection.DatabaseName = name;
+			Assert.True(CConnection.Connect2Server() && CConnection.UseDatabase(name));
+		}
+
+		static bool IsOnline(string user) {
+			DataTable t = CConnection.ExecuteWithParameter("SELECT [IsOnline] FROM [Users] WHERE [UserName] = '" + user + "'").Tables[0];
+			return Convert.ToBoolean(t.Rows[0][0]);
+		}
+
+		[Fact]
+		public void SplashRefusesWrongPasswordAndLetsAdminIn() {
+			UseUsersDatabase("sec_splash");
+			using (fSplash f = new fSplash()) {
+				f.Show();
+				((Control)UI.Field(f, "evretiaTextboxUserName")).Text = "admin";
+				((Control)UI.Field(f, "evretiaPassword")).Text = "Admin";
+				Assert.Equal(CMessages.MSG_LOGIN_NOT_GRANTED, UI.Click(f, "btnOK"));
+				Assert.Equal(DialogResult.Retry, f.DialogResult);
+				Assert.False(IsOnline("admin"));
+				((Control)UI.Field(f, "evretiaPassword")).Text = "admin";
+				Assert.Null(UI.Click(f, "btnOK"));
+				Assert.Equal(DialogResult.OK, f.DialogResult);
+			}
+			Assert.Equal("admin", CConnection.UserLogin.Name);
+			Assert.True(IsOnline("admin"));
+		}
+
+		[Fact]
+		public void OnlineUserIsWarnedAndLetInUnknownUserRefusedLogOutMarksOffline() {
+			UseUsersDatabase("sec_login");
+			CUser first = new CUser("admin", "admin");
+			Assert.Null(UI.Message(() => Assert.True(first.IsGranted())));
+			Assert.Equal(CMessages.MSG_ALREADY_ONLINE, UI.Message(() => Assert.True(new CUser("admin", "admin").IsGranted())));
+			Assert.False(new CUser("nobody", "admin").IsGranted());
+			first.LogOut();
+			Assert.False(IsOnline("admin"));
+		}
+
+		[Fact]
+		public void UserManagementAddsChangesPasswordAndDeletes() {
+			UseUsersDatabase("sec_users");
+			using (fUserManagement f = new fUserManagement()) {
+				f.Show();
+				ListBox users = (ListBox)UI.Field(f, "lstUser");
+				Control name = (Control)UI.Field(f, "evretiaTextboxUserName"), password = (Control)UI.Field(f, "evretiaPassword");
+				Assert.Equal("admin", users.Items.Count == 1 ? users.Items[0] : null);
+				Assert.Equal(CMessages.MSG_USERNAME_EMPTY, UI.Click(f, "btnAdd"));
+				name.Text = "budi";
+				Assert.Equal(CMessages.MSG_PASSWORD_EMPTY, UI.Click(f, "btnAdd"));
+				password.Text = "satu";
+				Assert.Null(UI.Click(f, "btnAdd"));
+				Assert.Equal(2, users.Items.Count);
+				Assert.True(new CUser("budi", "satu").IsGranted());
+				password.Text = "dua";
+				Assert.Null(UI.Click(f, "btnChangePassword"));
+				Assert.False(new CUser("budi", "satu").IsGranted());
+				Assert.True(new CUser("budi", "dua").IsGranted());
+				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), UI.Click(f, "btnDelete", DialogResult.No));
+				Assert.Equal(2, users.Items.Count);
+				UI.Click(f, "btnDelete", DialogResult.Yes);
+				Assert.Equal(1, users.Items.Count);
+				Assert.False(new CUser("budi", "dua").IsGranted());
+			}
+		}
+	}
+
+	static class UI {
+		public static object Field(object o, string name) {
+			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+		}
+
+		public static string Click(Form f, string button, DialogResult answer = DialogResult.OK) {
+			return Message(() => ((Button)Field(f, button)).PerformClick(), answer);
+		}
+
+		// Runs act, answers each message box CRuntime shows (Mono's MessageBoxForm) and returns the last message, or null.
+		public static string Message(Action act, DialogResult answer = DialogResult.OK) {
+			string text = null;
+			Timer t = new Timer();
+			t.Interval = 50;
+			t.Tick += delegate {
+				foreach (Form box in Application.OpenForms)
+					if (box.GetType().Name == "MessageBoxForm" && box.Visible) {
+						text = (string)Field(box, "msgbox_text");
+						box.DialogResult = answer;
+						break;
+					}
+			};
+			t.Start();
+			try { act(); } finally { t.Stop(); t.Dispose(); }
+			return text;
+		}
+	}
+}
