@@ -165,7 +165,7 @@ namespace RUNTIME
 			this.txtInput.Font = new System.Drawing.Font("Tahoma", 8F);
 			this.txtInput.Location = new System.Drawing.Point(0, 0);
 			this.txtInput.Name = "txtInput";
-			this.txtInput.SelectionLine = EVRETIATextbox.TextboxSelectionLine.None;
+			this.txtInput.SelectionLine = 0;
 			this.txtInput.Size = new System.Drawing.Size(371, 20);
 			this.txtInput.TabIndex = 0;
 			this.txtInput.Text = "";
