@@ -152,6 +152,7 @@ namespace RUNTIME.Network
 
 			_broadcastPort = broadCastPort;
 			_udpServer = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			_udpServer.EnableBroadcast = true;
 			IPEndPoint xBroadcastTo = new IPEndPoint(IPAddress.Broadcast, _broadcastPort);
 			_udpServer.Connect((EndPoint)xBroadcastTo);
 			_endPointBroadcastReceiver = (IPEndPoint)_udpServer.LocalEndPoint;  //receipent 

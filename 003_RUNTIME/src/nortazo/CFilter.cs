@@ -9,8 +9,8 @@ namespace RUNTIME.Filter
 	public enum FilterCondition : byte
 	{
 		AnyValue, EqualTo, NotEqualTo, OneOf, NotOneOf,
-		LessThan,LessOrEqualTo, GreaterThan, GreaterOrEqualTo, Between, NotBetween, 
-		StartWith, NotStartWith, ContainPhrase, NotContainPhrase
+		StartWith, NotStartWith, ContainPhrase, NotContainPhrase,
+		LessThan,LessOrEqualTo, GreaterThan, GreaterOrEqualTo, Between, NotBetween
 	};
 
 	public class FilterMapping
