@@ -28,7 +28,7 @@ namespace Tests {
 		}
 
 		// a click on a toolbar button, as the ToolBar raises it
-		internal static void Click(ToolBar bar, ToolBarButton button) {
+		internal static void Push(ToolBar bar, ToolBarButton button) {
 			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.Instance | BindingFlags.NonPublic)
 				.Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(button) });
 		}
@@ -120,6 +120,281 @@ namespace Tests {
 			}
 		}
 	
+		[Fact]
+		public void FilterConditionListsMatchTheirPanels() {
+			CFilter f = new CFilter();
+			Assert.NotNull(f.StringTableCondition.Rows.Find((byte)FilterCondition.StartWith));
+			Assert.NotNull(f.StringTableCondition.Rows.Find((byte)FilterCondition.NotContainPhrase));
+			Assert.Null(f.StringTableCondition.Rows.Find((byte)FilterCondition.Between));
+			Assert.NotNull(f.NumericTableCondition.Rows.Find((byte)FilterCondition.GreaterThan));
+			Assert.NotNull(f.NumericTableCondition.Rows.Find((byte)FilterCondition.NotBetween));
+			Assert.Null(f.NumericTableCondition.Rows.Find((byte)FilterCondition.StartWith));
+			Assert.Equal(2, f.BooleanTableCondition.Rows.Count);
+		}
+
+		[Fact]
+		public void FilterBuildsCriteriaAndDescription() {
+			CDataSourceFilter source = new CDataSourceFilter();
+			source.AddFilter("qty", "Quantity", "stock", "s", FilterDataType.FilterNumeric);
+			source.AddFilter("name", "item");
+			FilterMapping m = source.FilterMapping[0];
+			Assert.Equal(FilterDataType.FilterString, source.FilterMapping[1].DataType);
+			CFilter f = new CFilter();
+			Assert.Equal("[s].[Quantity]  >=  5 ", f.GetValue(m, FilterCondition.GreaterOrEqualTo, true, true, 5));
+			Assert.Equal("[stock].[qty]  BETWEEN  1 AND 9 ", f.GetValue(m, FilterCondition.Between, false, false, "1 AND 9"));
+			Assert.Equal("", f.GetValue(m, FilterCondition.AnyValue, true, true, 5));
+			Assert.Equal("", f.GetValue(m, FilterCondition.EqualTo, true, true));
+			Assert.Equal("[Quantity] is less than 3 ", f.GetCriteria("Quantity", FilterCondition.LessThan, 3));
+			Assert.Equal("[Quantity] is one of 1, 2 ", f.GetCriteria("Quantity", FilterCondition.OneOf, 1, 2));
+			Assert.Equal(FilterDataType.FilterDateTime, CDataSourceFilter.ToFilterDataType(typeof(DateTime)));
+			Assert.Equal(FilterDataType.FilterNumeric, CDataSourceFilter.ToFilterDataType(typeof(decimal)));
+			Assert.Equal(FilterDataType.FilterUnknown, CDataSourceFilter.ToFilterDataType(typeof(byte[])));
+		}
+
+		[Fact]
+		public void BrowseScriptTakesMaxRowConditionsAndSort() {
+			RUNTIME.BROWSE.CBrowse b = new RUNTIME.BROWSE.CBrowse("select * from item", "id", "code", "id");
+			Assert.Equal(new string[] { "id", "code" }, b.Keys);
+			Assert.Equal("id", b.PrimaryKey);
+			Assert.Equal("SELECT * FROM (select * from item) [main]", b.BrowseScriptComplete);
+			b.MaxRow = " 50 ";
+			b.ConditionAdditional = "qty > 0";
+			Assert.Equal("SELECT TOP 50 * FROM (select * from item) [main] WHERE (qty > 0)", b.BrowseScriptComplete);
+			b.ConditionFixed = "active = 1";
+			b.SortBy = "name";
+			b.MaxRow = "ten";
+			Assert.Equal("*", b.MaxRow);
+			Assert.Equal("SELECT * FROM (select * from item) [main] WHERE (active = 1) AND (qty > 0) ORDER BY (name)", b.BrowseScriptComplete);
+		}
+
+		[Fact]
+		public void NumericToWordsSaysIndonesian() {
+			Assert.Equal("satu juta dua ratus tiga puluh empat ribu lima ratus enam puluh tujuh rupiah dan delapan puluh sembilan sen",
+				CRuntime.NumericToWords(1234567.89m, "rupiah"));
+			Assert.Equal("seribu seratus sebelas rupiah", CRuntime.NumericToWords(1111m, "rupiah"));
+			Assert.Equal("dua ribu sepuluh rupiah", CRuntime.NumericToWords(2010m, "rupiah"));
+		}
+
+		[Fact]
+		public void GetFormatFillsNumberAndDate() {
+			Assert.Equal("INV/" + DateTime.Now.ToString("yyyyMM") + "/0042", CRuntime.GetFormat("INV/{yyyyMM}/{0000}", 42));
+			Assert.Equal("No-7x", CRuntime.GetFormat("No-{0}{x}", 7));
+		}
+
+		[Fact]
+		public void NumberBaseConversions() {
+			Assert.Equal(255, CRuntime.HexToDec("FF"));
+			Assert.Equal(4096, CRuntime.HexToDec("1000"));
+			Assert.Equal("FF", CRuntime.DecToHex(255));
+			Assert.Equal("1000", CRuntime.DecToHex(4096));
+			Assert.Equal("3E8", CRuntime.DecToHex(1000));
+			Assert.Equal(new byte[] { 0, 1, 0 }, CRuntime.DecToBytes(256, 3));
+			Assert.Equal(65536, CRuntime.ByteToDec(1, 0, 0));
+			Assert.Equal("00101", CRuntime.DecToBin(5, 5));
+			Assert.Equal(5, CRuntime.BinToDec("101"));
+			Assert.True(CRuntime.IsHexa("1aF"));
+			Assert.False(CRuntime.IsHexa("G1"));
+		}
+
+		[Fact]
+		public void ResourceSavesAndLoads() {
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+			string file = Path.Combine(Path.GetTempPath(), "rt_resource_test.resx");
+			File.Delete(file);
+			CResource r = new CResource(file);
+			Assert.False(r.LoadFromResource());
+			Assert.False(r.SaveToResource());
+			r["server"] = "db1";
+			r["port"] = 1433;
+			r["server"] = "db2";
+			Assert.True(r.SaveToResource());
+			CResource loaded = new CResource(file);
+			Assert.True(loaded.LoadFromResource());
+			Assert.Equal("db2", loaded["server"]);
+			Assert.Equal(1433, loaded["port"]);
+			Assert.Null(loaded["missing"]);
+			File.Delete(file);
+		}
+
+		[Fact]
+		public void ColumnAndFieldFormatsFollowTheirType() {
+			Assert.Equal("#,##0.00", new CColumn("price", typeof(decimal)).Format);
+			Assert.Equal("#,##0", new CColumn("qty", typeof(int)).Format);
+			Assert.Equal("dd MMM yyyy HH:mm:ss", new CColumn("at", typeof(DateTime)).Format);
+			Assert.Equal("", new CColumn("name", typeof(string)).Format);
+			CField f = new CField();
+			f.Name = "unit price"; f.DataTypeName = "decimal"; f.Precision = 18; f.Scale = 2;
+			Assert.Equal("(18,2)", f.SizeFormated);
+			Assert.Equal("@unit_price", f.NameVariable);
+			f.DataTypeName = "nvarchar"; f.Length = 50;
+			Assert.Equal("(50)", f.SizeFormated);
+			f.DataTypeName = "int";
+			Assert.Equal("", f.SizeFormated);
+		}
+
+		[Fact]
+		public void InputBoxReturnsValueOnOkAndNothingOnCancel() {
+			string ok = null, cancel = "x";
+			Answer(DialogResult.OK, delegate { ok = InputBox.Show("Name ?", "Input", "Budi"); });
+			Answer(DialogResult.Cancel, delegate { cancel = InputBox.Show("Name ?", "Input", "Budi", true); });
+			Assert.Equal("Budi", ok);
+			Assert.Null(cancel);
+		}
+
+		[Fact]
+		public void ShowSDIFormKeepsOneInstance() {
+			CRuntime.ShowSDIForm(typeof(Form2));
+			CRuntime.ShowSDIForm(typeof(Form2));
+			Application.DoEvents();
+			Form[] open = Array.FindAll(new System.Collections.ArrayList(Application.OpenForms).ToArray(typeof(Form)) as Form[], delegate(Form f) { return f is Form2; });
+			Assert.Single(open);
+			open[0].Close();
+			CRuntime.ShowSDIForm(typeof(Form2));
+			Form again = (Form)Array.Find(new System.Collections.ArrayList(Application.OpenForms).ToArray(typeof(Form)) as Form[], delegate(Form f) { return f is Form2; });
+			Assert.NotSame(open[0], again);
+			again.Close();
+		}
+
+		class F1 : Form1 {
+			public void Press(ToolBarButton b) { Push(tbrForm, b); }
+			public ToolBarButton Save { get { return btnSave; } }
+			public ToolBarButton Find { get { return btnFind; } }
+			public ToolBarButton Delete { get { return btnDelete; } }
+		}
+
+		[Fact]
+		public void Form1ToolbarRunsSaveDeleteAndFind() {
+			using(F1 f = new F1()) {
+				string log = "";
+				bool valid = false;
+				f.ClearControl += delegate { log += "c"; };
+				f.InputValidationForSaving += delegate { log += "v"; return valid; };
+				f.AssignData += delegate { log += "a"; return true; };
+				f.SaveData += delegate { log += "s"; return true; };
+				f.LoadData += delegate { log += "l"; return true; };
+				f.DeleteData += delegate { log += "d"; return true; };
+				f.FindData += delegate(ref FormBrowse browse) { log += "f"; return browse != null; };
+				f.Show();
+				f.Press(f.Save);
+				valid = true;
+				Answer(DialogResult.No, delegate { f.Press(f.Save); });
+				Assert.True(f.IsEditing);
+				Answer(DialogResult.Yes, delegate { f.Press(f.Delete); });
+				Assert.False(f.IsEditing);
+				Assert.False(f.Delete.Enabled);
+				f.Press(f.Find);
+				Assert.True(f.IsEditing);
+				Assert.Equal("cvvasldcfl", log);
+			}
+		}
+
+		[Fact]
+		public void DetailToolbarFollowsItsMode() {
+			using(WGFStandartFormDetail f = new WGFStandartFormDetail()) {
+				string log = "";
+				f.FormDetailMode = enmFormDetailMode.WGEEdit;
+				Assert.EndsWith("[Edit]", f.Text);
+				f.DataValidation += delegate(enmFormDetailMode mode) { log += mode + " "; return true; };
+				f.SaveData += delegate { log += "save "; return true; };
+				f.UpdateData += delegate { log += "update"; return true; };
+				f.Show();
+				ToolBar bar = Field<ToolBar>(f, "toolBarBrowse");
+				Answer(DialogResult.OK, delegate {
+					Push(bar, Field<ToolBarButton>(f, "toolBarSave"));
+					Push(bar, Field<ToolBarButton>(f, "toolBarUpdate"));
+				});
+				Assert.Equal("WGEEdit update", log);
+				Push(bar, Field<ToolBarButton>(f, "toolBarClose"));
+				Assert.False(f.Visible);
+			}
+		}
+
+		class FR : WGFStandartFormRecreate {
+			public void Press(ToolBarButton b) { Push(toolBarForm, b); }
+		}
+
+		[Fact]
+		public void RecreateToolbarRaisesItsEvents() {
+			using(FR f = new FR()) {
+				string log = "";
+				f.ClearControl += delegate { log += "c"; };
+				f.FirstFocus += delegate { log += "f"; };
+				f.RefreshData += delegate { log += "r"; };
+				f.DataValidation += delegate { log += "v"; return false; };
+				f.SaveData += delegate { log += "s"; return true; };
+				f.Show();
+				f.Press(Field<ToolBarButton>(f, "toolBarButtonNew"));
+				f.Press(Field<ToolBarButton>(f, "toolBarButtonRefresh"));
+				f.Press(Field<ToolBarButton>(f, "toolBarButtonSaveClose"));
+				Assert.True(f.Visible);
+				f.Press(Field<ToolBarButton>(f, "toolBarButtonClose"));
+				Assert.False(f.Visible);
+				Assert.Equal("cfrv", log);
+			}
+		}
+
+		class FT : WGFStandartFormTransactionI {
+			public void Press(ToolBarButton b) { Push(toolBarForm, b); }
+		}
+
+		[Fact]
+		public void TransactionSaveAsksToCreateAnother() {
+			using(FT f = new FT()) {
+				string log = "";
+				bool saved = false;
+				f.ValidateInput += delegate { log += "v"; return true; };
+				f.AssignToBO += delegate { log += "a"; return true; };
+				f.SaveData += delegate { log += "s"; return saved; };
+				f.ClearControl += delegate { log += "c"; };
+				f.Show();
+				ToolBarButton save = Field<ToolBarButton>(f, "toolBarButtonSave");
+				f.Press(save);
+				Assert.Equal(enmFormDetailMode.WGENew, f.TransactionState);
+				saved = true;
+				Answer(DialogResult.No, delegate { f.Press(save); });
+				Assert.Equal(enmFormDetailMode.WGEEdit, f.TransactionState);
+				f.Press(Field<ToolBarButton>(f, "toolBarButtonNew"));
+				Assert.Equal(enmFormDetailMode.WGENew, f.TransactionState);
+				Answer(DialogResult.Yes, delegate { f.Press(save); });
+				Assert.Equal(enmFormDetailMode.WGENew, f.TransactionState);
+				Assert.Equal("vasvascvasc", log);
+			}
+		}
+
+		[Fact]
+		public void PopupStaysInsideTheWorkingArea() {
+			using(FormPopup p = new FormPopup()) {
+				Rectangle area = SystemInformation.WorkingArea;
+				p.showPopup(new Rectangle(area.Left + 10, area.Top + 10, 50, 20));
+				Assert.Equal(new Point(area.Left + 10, area.Top + 30), p.Location);
+				p.showPopup(new Rectangle(area.Right - 10, area.Bottom - 20, 50, 20));
+				Assert.Equal(new Point(area.Right - p.Width, area.Bottom - 20 - p.Height), p.Location);
+			}
+		}
+
+		[Fact]
+		public void LookupDialogShowsAliasesHidesFieldsAndReturnsSelection() {
+			DataTable t = new DataTable();
+			t.Columns.Add("code"); t.Columns.Add("name"); t.Columns.Add("cost", typeof(decimal));
+			t.Rows.Add("A1", "Apple", 3m); t.Rows.Add("B2", "Banana", 2m);
+			using(RUNTIME.BROWSE2.CBrowse b = new RUNTIME.BROWSE2.CBrowse()) {
+				b.DataSource = t;
+				b.SetAlias("name", "Item Name");
+				b.SetHiddenField("cost");
+				Assert.Equal("select top 1000 * from (select * from item)[main] ", b.WrapSqlDataSource("select * from item"));
+				b.Show();
+				Application.DoEvents();
+				COMPONENT.CONTROLS.EVRETIAFlexGrid grid = Field<COMPONENT.CONTROLS.EVRETIAFlexGrid>(b, "fgBrowse");
+				Assert.Equal("Item Name", grid.Cols["name"].Caption);
+				Assert.False(grid.Cols["cost"].Visible);
+				Assert.Equal("Found : 2 record(s)", Field<EVRETIALabel>(b, "lblRowCount").Text);
+				Field<Button>(b, "btnOK").PerformClick();
+				Assert.Equal(DialogResult.OK, b.DialogResult);
+				Assert.Equal("A1", b.TopSelection["code"]);
+				Assert.Equal(3m, b.TopSelection["cost"]);
+			}
+		}
+
 		[Fact]
 		public void UdpCommandReachesListener() {
 			int port = FreeUdpPort();
