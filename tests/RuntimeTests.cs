@@ -151,6 +151,37 @@ namespace Tests {
 			Assert.Equal(FilterDataType.FilterUnknown, CDataSourceFilter.ToFilterDataType(typeof(byte[])));
 		}
 
+		// a filter panel sits on its own tab, as the filter dialog lays them out
+		internal static T OnTab<T>(Form form, T panel, FilterMapping mapping) where T : Control, IFilter {
+			TabControl tabs = new TabControl();
+			TabPage page = new TabPage(mapping.AliasFieldName);
+			page.Controls.Add(panel);
+			tabs.TabPages.Add(page);
+			form.Controls.Add(tabs);
+			panel.FilterMapping = mapping;
+			form.Show();
+			Application.DoEvents();
+			return panel;
+		}
+
+		[Fact]
+		public void BooleanPanelRestoresItsConditionAndGivesCriteria() {
+			CDataSourceFilter source = new CDataSourceFilter();
+			source.AddFilter("active", "Active", "stock", "s", FilterDataType.FilterBoolean);
+			using(Form form = new Form()) {
+				PanelFilterBoolean panel = OnTab(form, new PanelFilterBoolean(), source.FilterMapping[0]);
+				DataTable values = (DataTable)panel.SelectedValues;
+				values.Rows[0][0] = false;
+				panel.SetCriteriaValue(FilterCondition.EqualTo, values.Copy());
+				Assert.Equal(FilterCondition.EqualTo, panel.SelectedCondition);
+				Assert.Equal("* Active", panel.Parent.Text);
+				Assert.Equal("[Active] is equal to No/False ", panel.CriteriaDescription);
+				Assert.Equal("[s].[Active]  =  0 ", panel.GetCriteriaValue(true, true));
+				panel.Reset();
+				Assert.Equal("Active", panel.Parent.Text);
+			}
+		}
+
 		[Fact]
 		public void BrowseScriptTakesMaxRowConditionsAndSort() {
 			RUNTIME.BROWSE.CBrowse b = new RUNTIME.BROWSE.CBrowse("select * from item", "id", "code", "id");
@@ -432,6 +463,87 @@ namespace Tests {
 
 		static int FreeUdpPort() {
 			using(UdpClient u = new UdpClient(0)) return ((IPEndPoint)u.Client.LocalEndPoint).Port;
+		}
+	}
+
+	// R9–R11 on the SQL Server stand-in
+	[Collection("SqlServer")]
+	public class RuntimeSqlTests {
+		const string Fruit = "create table fruit (id int primary key, name varchar(50), qty int)\n" +
+			"insert into fruit (id, name, qty) values (1, 'Apple', 5)\n" +
+			"insert into fruit (id, name, qty) values (2, 'Apricot', 2)\n" +
+			"insert into fruit (id, name, qty) values (3, 'Banana', 7)\n";
+		readonly SqlServerFixture db;
+
+		public RuntimeSqlTests(SqlServerFixture db) {
+			this.db = db;
+			db.CreateDatabase("rt_fruit", Fruit);
+			Assert.True(RUNTIME.DATABASE.CConnection.ConnectSQL(db.Server, db.User, db.Password, "rt_fruit"));
+		}
+
+		[Fact]
+		public void StringPanelListsValuesAndFiltersRows() {
+			CDataSourceFilter source = new CDataSourceFilter();
+			source.AddFilter("name", "Fruit", "fruit", "f", FilterDataType.FilterString);
+			using(Form form = new Form()) {
+				PanelFilterString panel = RuntimeTests.OnTab(form, new PanelFilterString(), source.FilterMapping[0]);
+				panel.DataSource = "select distinct name from fruit";
+				panel.SetCondition(FilterCondition.StartWith);
+				ComboBox values = RuntimeTests.Field<ComboBox>(panel, "cmbEqualTo");
+				Assert.Equal(3, values.Items.Count);
+				values.Text = "Ap";
+				Assert.Equal("[Fruit] is start with Ap ", panel.CriteriaDescription);
+				string where = panel.GetCriteriaValue(false, true);
+				Assert.Equal("[f].[name]  LIKE  'Ap%' ", where);
+				Assert.Equal(2, RUNTIME.DATABASE.CConnection.ExecuteSelectTable("select * from fruit [f] where " + where).Rows.Count);
+			}
+		}
+
+		[Fact]
+		public void LookupFormLoadsHidesAndReturnsSelection() {
+			CDataSource source = new CDataSource();
+			source.SQLDataSource = "select id, name, qty from fruit order by id";
+			source.HiddenFields = new string[] { "qty" };
+			using(System.Data.SqlClient.SqlConnection c = new System.Data.SqlClient.SqlConnection(
+				"Data Source=" + db.Server + ";Initial Catalog=rt_fruit;User ID=" + db.User + ";Password=" + db.Password)) {
+				source.ActiveConnection = c;
+				using(FormBrowse f = new FormBrowse()) {
+					f.DataSource = source;
+					f.Show();
+					Application.DoEvents();
+					COMPONENT.CONTROLS.EVRETIAFlexGrid grid = RuntimeTests.Field<COMPONENT.CONTROLS.EVRETIAFlexGrid>(f, "fgBrowse");
+					Assert.Equal("Found 3 record(s)", RuntimeTests.Field<EVRETIALabel>(f, "lblRowCount").Text);
+					Assert.False(grid.Cols["qty"].Visible);
+					grid.Select(grid.Rows.Fixed + 1, 0);
+					RuntimeTests.Field<Button>(f, "btnOK").PerformClick();
+					Assert.Equal("Apricot", f.TopSelection["name"]);
+				}
+			}
+		}
+
+		class Browse : WGFStandartFormBrowse {
+			public int News;
+			protected override bool LoadData() { return true; }
+			protected override void NewData() { News++; }
+			public COMPONENT.CONTROLS.EVRETIAFlexGrid Grid { get { return FlexGridBrowse; } }
+		}
+
+		[Fact]
+		public void BrowseFormLoadsThroughItsBrowserOnAThread() {
+			using(Browse f = new Browse()) {
+				RUNTIME.BROWSE.CBrowse browser = new RUNTIME.BROWSE.CBrowse("select name, qty from fruit");
+				f.Browser = browser;
+				RuntimeTests.Field<ComboBox>(f, "cmbMaxRow").Text = "2";
+				f.Show();
+				Thread loader = RuntimeTests.Field<Thread>(f, "_thread");
+				Assert.True(loader.Join(10000));
+				for(int i = 0; i < 20 && RuntimeTests.Field<System.Windows.Forms.Timer>(f, "timerCheckingThread").Enabled; i++) { Application.DoEvents(); Thread.Sleep(50); }
+				Assert.Equal("2", browser.MaxRow);
+				Assert.Equal(2, f.Grid.Rows.Count - f.Grid.Rows.Fixed);
+				Assert.Equal("Data yang ditampilkan sebanyak : 2 baris.", RuntimeTests.Field<StatusBar>(f, "statusBarBrowse").Text);
+				RuntimeTests.Push(RuntimeTests.Field<ToolBar>(f, "toolBarBrowse"), RuntimeTests.Field<ToolBarButton>(f, "toolBarNew"));
+				Assert.Equal(1, f.News);
+			}
 		}
 	}
 }

@@ -244,7 +244,7 @@ namespace RUNTIME.Filter
 
 		public void SetCondition(FilterCondition filterCondition)
 		{
-			cmbCondition.SelectedValue = filterCondition;
+			cmbCondition.SelectedValue = (byte)filterCondition;
 			RefreshSelected();
 		}
 

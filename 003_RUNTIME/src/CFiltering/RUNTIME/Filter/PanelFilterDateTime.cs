@@ -630,7 +630,7 @@ namespace RUNTIME.Filter
 
 		public void SetCondition(FilterCondition filterCondition)
 		{
-			cmbCondition.SelectedValue = filterCondition;
+			cmbCondition.SelectedValue = (byte)filterCondition;
 			RefreshSelected();
 		}
 
@@ -638,7 +638,7 @@ namespace RUNTIME.Filter
 		{
 			SetCondition(filterCondition);
 			if (CRuntime.IsValidArray(this.Reserved))
-				this.cmbType.SelectedValue = int.Parse("0"+this.Reserved[0]);
+				this.cmbType.SelectedValue = byte.Parse("0"+this.Reserved[0]);
 
 
 			DataSet vals = (DataSet)values;
@@ -717,7 +717,7 @@ namespace RUNTIME.Filter
 			{
 				object[] reserved = (object[]) value;
 				if (CRuntime.IsValidArray(reserved))
-					this.cmbType.SelectedValue = int.Parse("0"+reserved[0]);
+					this.cmbType.SelectedValue = byte.Parse("0"+reserved[0]);
 			}
 		}
 		#endregion

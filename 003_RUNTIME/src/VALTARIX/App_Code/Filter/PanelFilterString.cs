@@ -398,7 +398,7 @@ namespace RUNTIME.Filter
 		
 		public void SetCondition(FilterCondition filterCondition)
 		{
-			this.cmbCondition.SelectedValue = filterCondition;
+			this.cmbCondition.SelectedValue = (byte)filterCondition;
 			RefreshSelected();
 		}
 		

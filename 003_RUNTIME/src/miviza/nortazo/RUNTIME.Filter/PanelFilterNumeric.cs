@@ -407,7 +407,7 @@ namespace RUNTIME.Filter
 
 		public void SetCondition(FilterCondition filterCondition)
 		{
-			cmbCondition.SelectedValue = filterCondition;
+			cmbCondition.SelectedValue = (byte)filterCondition;
 			RefreshSelected();
 		}
 
