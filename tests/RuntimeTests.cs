@@ -514,7 +514,7 @@ namespace Tests {
 					COMPONENT.CONTROLS.EVRETIAFlexGrid grid = RuntimeTests.Field<COMPONENT.CONTROLS.EVRETIAFlexGrid>(f, "fgBrowse");
 					Assert.Equal("Found 3 record(s)", RuntimeTests.Field<EVRETIALabel>(f, "lblRowCount").Text);
 					Assert.False(grid.Cols["qty"].Visible);
-					grid.Select(grid.Rows.Fixed + 1, 0);
+					grid.Select(grid.Rows.Fixed + 1, 0, true);
 					RuntimeTests.Field<Button>(f, "btnOK").PerformClick();
 					Assert.Equal("Apricot", f.TopSelection["name"]);
 				}
