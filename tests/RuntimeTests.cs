@@ -272,17 +272,21 @@ namespace Tests {
 			Assert.Null(cancel);
 		}
 
+		static Form[] OpenForms(Type type) {
+			System.Collections.ArrayList open = new System.Collections.ArrayList();
+			foreach(Form f in Application.OpenForms) if(f.GetType() == type) open.Add(f);
+			return (Form[])open.ToArray(typeof(Form));
+		}
+
 		[Fact]
 		public void ShowSDIFormKeepsOneInstance() {
 			CRuntime.ShowSDIForm(typeof(Form2));
 			CRuntime.ShowSDIForm(typeof(Form2));
-			Application.DoEvents();
-			Form[] open = Array.FindAll(new System.Collections.ArrayList(Application.OpenForms).ToArray(typeof(Form)) as Form[], delegate(Form f) { return f is Form2; });
-			Assert.Single(open);
-			open[0].Close();
+			Form first = Assert.Single(OpenForms(typeof(Form2)));
+			first.Close();
 			CRuntime.ShowSDIForm(typeof(Form2));
-			Form again = (Form)Array.Find(new System.Collections.ArrayList(Application.OpenForms).ToArray(typeof(Form)) as Form[], delegate(Form f) { return f is Form2; });
-			Assert.NotSame(open[0], again);
+			Form again = Assert.Single(OpenForms(typeof(Form2)));
+			Assert.NotSame(first, again);
 			again.Close();
 		}
 
