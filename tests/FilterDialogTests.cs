@@ -71,10 +71,10 @@ namespace Tests {
 		public void EachColumnTypeFiltersThePreviewQuery() {
 			FormFilter ffm = Open(null, delegate(FormFilter f) {
 				Assert.Equal(4, Tabs(f).TabCount); // Photo (varbinary) gets no tab
-				Condition(f, "Name", "not start with");
+				Condition(f, "Name", "not equal to");
 				ComboBox name = Get<ComboBox>(f, "Name", "cmbEqualTo");
 				Assert.Equal(6, name.Items.Count); // distinct names from the query
-				name.Text = "O'N";
+				name.Text = "O'Neil";
 				Condition(f, "Age", "greater than");
 				Get<C1NumericEdit>(f, "Age", "txtNumericValue").Value = 30m;
 				Condition(f, "Born", "equal to");
@@ -82,7 +82,7 @@ namespace Tests {
 				Condition(f, "Active", "equal to");
 				Get<ComboBox>(f, "Active", "cmbEqualTo").SelectedIndex = 0;
 			});
-			Assert.Equal("[Name] is not start with O'N\r\n[Age] is greater than 30\r\n" +
+			Assert.Equal("[Name] is not equal to O'Neil\r\n[Age] is greater than 30\r\n" +
 				"[Born] is equal to Sunday, 06 May 1990\r\n[Active] is equal to Yes/True", ffm.CriteriaDescription);
 			Assert.Equal("Echo;Foxtrot;", Rows(ffm.GetCriteriaValue(false, true, "and")));
 			Assert.Equal("* Name", Tabs(ffm).TabPages[0].Text);
