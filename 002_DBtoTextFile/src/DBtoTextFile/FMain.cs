@@ -1132,7 +1132,7 @@ namespace db2Text {
 
 					DateTime startTime = DateTime.Now;
 
-					if (saveDialog.FilterIndex == 4) {
+					if (saveDialog.FilterIndex == 3) {
 						Excel.Application excApp = new  Excel.ApplicationClass();
 						Excel.Workbook excBook = excApp.Workbooks.Add(System.Reflection.Missing.Value);
 						Excel.Worksheet excSheet = (Excel.Worksheet)excBook.Worksheets.Add(System.Reflection.Missing.Value,System.Reflection.Missing.Value,1,System.Reflection.Missing.Value);
