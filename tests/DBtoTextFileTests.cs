@@ -252,11 +252,7 @@ namespace Tests {
 
 		[Fact]
 		public void ConnectsByOdbcDsn() {
-			string[] server = db.Server.Split(',');
-			string ini = Path.Combine(dir, "odbc.ini");
-			File.WriteAllText(ini, "[db2text]\nDriver = FreeTDS\nServer = " + server[0] + "\nPort = " + server[1] + "\nDatabase = db2text\nTDS_Version = 7.4\n");
-			Environment.SetEnvironmentVariable("ODBCINI", ini);
-			AddQuery("", "db2text");
+			AddQuery("", db.Dsn("db2text"));
 			FMain f = Open();
 			Assert.Equal(5, Columns(f).Length);
 			Assert.Empty(user.Messages);
