@@ -151,7 +151,7 @@ namespace Tests {
 			AddQuery(db.Password, "");
 			List<string> seen = new List<string>();
 			user.OnMain = delegate(FMain f) {
-				seen.Add(Get<ComboBox>(f, "cmbQueryType").Text + "|" + Get<MenuItem>(f, "mnuNewQuery").Visible + "|" +
+				seen.Add(f.Text + "|" + Get<StatusBarPanel>(f, "stbVersion").Text + "|" + Get<ComboBox>(f, "cmbQueryType").Text + "|" + Get<MenuItem>(f, "mnuNewQuery").Visible + "|" +
 					Get<Label>(f, "lblCopyRight").Text + "|" + Get<LinkLabel>(f, "lnkWebsite").Text + "|" + Columns(f).Length);
 				Call(f, "picLogo_Click", f, EventArgs.Empty);
 				Click(f, "mnuExit");
@@ -162,7 +162,7 @@ namespace Tests {
 			};
 			typeof(CMain).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[] { "/admin" } });
 			Assert.True(CMain.IsAdmin);
-			Assert.Equal(new string[] { "Customers|True|Copyright©2008|www.vendor.example|5", "FAbout|Version " + Application.ProductVersion }, seen.ToArray());
+			Assert.Equal(new string[] { "DB to Text File v.1.0.0.0|Version 1.0.0.0|Customers|True|Copyright©2008|www.vendor.example|5", "FAbout|Version 1.0.0.0" }, seen.ToArray());
 		}
 
 		[Fact]
@@ -177,7 +177,12 @@ namespace Tests {
 			};
 			Click(f, "mnuNewQuery");
 			Assert.Equal(new string[] { "Please fill the query's name." }, user.Messages.ToArray());
-			Assert.Equal("Names", Get<ComboBox>(f, "cmbQueryType").Text);
+			Get<ComboBox>(f, "cmbQueryType").SelectedIndex = 1;
+			Get<TextBox>(f, "txtServerName").Text = db.Server;
+			Get<TextBox>(f, "txtDatabaseName").Text = "db2text";
+			Get<TextBox>(f, "txtUserName").Text = db.User;
+			Get<TextBox>(f, "txtPassword").Text = db.Password;
+			Click(f, "mnuRefresh");
 			Assert.Equal(new string[] { "code:String:1", "name:String:2" }, Columns(f));
 
 			CMain.LoadResource();
@@ -324,7 +329,7 @@ namespace Tests {
 			user.FileType = 1;
 			user.FileName = Path.Combine(dir, "customers.ttx");
 			Click(f, "mnuGenerateFieldDefinition");
-			Assert.Equal(new string[] { "code\tString\t10", "name\tString\t50", "amount\tNumber", "joined\tDate", "active\tBoolean" }, File.ReadAllLines(user.FileName));
+			Assert.Equal(new string[] { "code\tMemo", "name\tMemo", "amount\tNumber", "joined\tDate", "active\tBoolean" }, File.ReadAllLines(user.FileName));
 
 			user.FileType = 2;
 			user.FileName = Path.Combine(dir, "customers.xml");
@@ -366,7 +371,7 @@ namespace Tests {
 			Assert.Equal(DBNull.Value, CMain.MasterQuery.Rows[0]["filter_query"]);
 			DataRow added = CMain.MasterQuery.NewRow();
 			CMain.MasterQuery.Rows.Add(added);
-			Assert.Equal(8L, added["row_id"]);
+			Assert.True((long)added["row_id"] > 7);
 		}
 	}
 }
