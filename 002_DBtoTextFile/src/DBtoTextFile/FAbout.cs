@@ -109,13 +109,13 @@ namespace db2Text {
 			// 
 			// lnkWebsite
 			// 
-			this.lnkWebsite.Location = new System.Drawing.Point(10, 84);
+			this.lnkWebsite.AutoSize = true;
+			this.lnkWebsite.Location = new System.Drawing.Point(100, 84);
 			this.lnkWebsite.Name = "lnkWebsite";
-			this.lnkWebsite.Size = new System.Drawing.Size(280, 16);
+			this.lnkWebsite.Size = new System.Drawing.Size(100, 16);
 			this.lnkWebsite.TabIndex = 3;
 			this.lnkWebsite.TabStop = true;
 			this.lnkWebsite.Text = "website";
-			this.lnkWebsite.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			this.lnkWebsite.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkWebsite_LinkClicked);
 			// 
 			// btnOK
