@@ -79,6 +79,7 @@ namespace SqlServer
 				if (vals.All(v => v is long)) b = "int";
 				else if (vals.All(v => v is long || v is double)) b = "float";
 				else if (vals.All(v => v is byte[])) b = "varbinary";
+				else if (vals.All(v => v is string && Sql.Canonical.IsMatch((string)v))) b = "datetime";
 				else b = "nvarchar";
 			}
 			switch (b)

@@ -28,6 +28,7 @@ namespace SqlServer
 		sqlite3 _h;
 		bool _noCount, _fmtOnly;
 		long _tranSeq;
+		readonly List<string[]> _prepared = new List<string[]>();
 		readonly HashSet<string> _attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
@@ -156,7 +157,11 @@ namespace SqlServer
 			{
 				int nl = r.UShort();
 				string name;
-				if (nl == 0xFFFF) { int id = r.UShort(); name = id == 10 ? "sp_executesql" : "#" + id; }
+				if (nl == 0xFFFF)
+				{
+					int id = r.UShort();
+					name = id == 10 ? "sp_executesql" : id == 11 ? "sp_prepare" : id == 12 ? "sp_execute" : id == 13 ? "sp_prepexec" : id == 15 ? "sp_unprepare" : "#" + id;
+				}
 				else name = r.Unicode(nl);
 				r.UShort();
 				List<KeyValuePair<string, object>> ps = new List<KeyValuePair<string, object>>();
@@ -172,18 +177,36 @@ namespace SqlServer
 						r.Byte();
 						ps.Add(new KeyValuePair<string, object>(pn, r.TypedValue()));
 					}
-					int ret = 0;
-					if (name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+					int ret = 0, handle = -1;
+					string sql = null, decl = null;
+					int first = 2;
+					switch (name.ToLowerInvariant())
+					{
+						case "sp_executesql": sql = ps.Count > 0 ? ps[0].Value as string ?? "" : ""; decl = ps.Count > 1 ? ps[1].Value as string : null; break;
+						// prepared statements (FreeTDS): the handle goes back in an output parameter
+						case "sp_prepare": case "sp_prepexec":
+							_prepared.Add(new[] { ps[2].Value as string ?? "", ps[1].Value as string });
+							handle = _prepared.Count;
+							if (!name.EndsWith("prepare")) { sql = _prepared[handle - 1][0]; decl = _prepared[handle - 1][1]; first = 3; }
+							break;
+						case "sp_execute":
+							{ string[] pr = _prepared[(int)Convert.ToInt64(ps[0].Value, Inv) - 1]; sql = pr[0]; decl = pr[1]; first = 1; break; }
+						case "sp_unprepare":
+							break;
+						default:
+							{ int? rv; ok = CallProc(name, ps, out rv); ret = rv ?? 0; break; }
+					}
+					if (sql != null)
 					{
 						Frame f = new Frame { InProc = true };
-						foreach (var p in ps.Skip(2)) f.Vars[p.Key] = p.Value;
-						ok = RunBatch(ps.Count > 0 ? ps[0].Value as string ?? "" : "", f, 0xFF);
-					}
-					else
-					{
-						int? rv; ok = CallProc(name, ps, out rv); ret = rv ?? 0;
+						// unnamed values take their names, in order, from the declaration (@P1 int, @P2 ...)
+						List<string> names = Sql.Lex(decl ?? "").Where(x => x.Kind == K.Var).Select(x => x.Text).ToList();
+						int k = 0;
+						foreach (var p in ps.Skip(first)) { f.Vars[p.Key != "" ? p.Key : k < names.Count ? names[k] : "@P" + (k + 1)] = p.Value; k++; }
+						ok = RunBatch(sql, f, 0xFF);
 					}
 					if (ok) W.ReturnStatus(ret);
+					if (handle > 0) W.ReturnValue(ps[0].Key, handle);
 				}
 				catch (TsqlError e) { Error(e); ok = false; }
 				W.Done(0xFE, (ok ? 0 : TokenWriter.DoneError) | (r.End ? 0 : TokenWriter.DoneMore), 0, 0);

@@ -34,12 +34,18 @@ namespace SqlServer
 
 		public static DateTime ParseDate(object v)
 		{
-			if (v is string) return DateTime.Parse(((string)v).Replace('.', '-').Replace("-fff", ""), Inv, DateTimeStyles.AllowWhiteSpaces);
+			if (v is string)
+			{
+				string d = ((string)v).Trim();
+				if (d.Length >= 10) d = d.Substring(0, 10).Replace('.', '-') + d.Substring(10);
+				return DateTime.Parse(d, Inv, DateTimeStyles.AllowWhiteSpaces);
+			}
 			if (v is double) return DateTime.FromOADate((double)v - 2);
 			if (v is long) return new DateTime(1900, 1, 1).AddDays((long)v);
 			throw new FormatException();
 		}
 
+		public static readonly Regex Canonical = new Regex(@"^\d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2}(\.\d{3})?$");
 		static readonly Regex DateLit = new Regex(@"^(\d{4})[.\-/](\d{2})[.\-/](\d{2})(?:[ T](\d{2}):(\d{2})(?::(\d{2})(\.\d{1,3})?)?)?$");
 
 		/// <summary>'yyyy.MM.dd HH:mm:ss' (CRuntime.CDateSQL) and ISO dates become the one form dates are kept in.</summary>
@@ -305,6 +311,9 @@ namespace SqlServer
 				List<Tok> c = defs[k];
 				c.RemoveAll(x => x.Is("CLUSTERED") || x.Is("NONCLUSTERED") || x.Is("ROWGUIDCOL"));
 				RemoveSeq(c, "NOT", "FOR", "REPLICATION");
+				for (int j = 0; j + 1 < c.Count; j++)
+					if (c[j].Is("ON") && (c[j + 1].Kind == K.Quoted || c[j + 1].Kind == K.Word) && !c[j + 1].Is("DELETE") && !c[j + 1].Is("UPDATE") && !c[j + 1].Is("CONFLICT"))
+						c.RemoveRange(j--, 2);
 				if (c.Count == 0) continue;
 				if (c[0].Is("CONSTRAINT") || c[0].Is("PRIMARY") || c[0].Is("UNIQUE") || c[0].Is("FOREIGN") || c[0].Is("CHECK"))
 				{

@@ -300,6 +300,14 @@ namespace SqlServer
 
 		public void ReturnStatus(int v) { B(0x79); I32(v); }
 
+		/// <summary>RETURNVALUE of an int output parameter.</summary>
+		public void ReturnValue(string name, int v)
+		{
+			B(0xAC); U16(0); BVar(name); B(1);
+			if (Wide) I32(0); else U16(0);
+			U16(0); B(0x26); B(4); B(4); I32(v);
+		}
+
 		public void ColMetadata(List<Col> cols)
 		{
 			B(0x81); U16(cols.Count);
