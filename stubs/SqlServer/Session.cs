@@ -31,6 +31,7 @@ namespace SqlServer
 		readonly List<string[]> _prepared = new List<string[]>();
 		readonly HashSet<string> _attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+		static readonly bool Trace = Environment.GetEnvironmentVariable("SQLSTANDIN_TRACE") == "1";
 
 		public Session(Server srv, int spid) { Srv = srv; Spid = spid; }
 
@@ -584,6 +585,7 @@ namespace SqlServer
 			cols = new List<Col>(); rows = new List<object[]>();
 			sqlite3_stmt st;
 			string tail;
+			if (Trace) Console.Error.WriteLine("[" + Spid + "] " + sql);
 			int rc = raw.sqlite3_prepare_v2(_h, sql, out st, out tail);
 			if (rc != raw.SQLITE_OK) throw SqliteError(raw.sqlite3_errmsg(_h).utf8_to_string());
 			try

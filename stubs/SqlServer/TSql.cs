@@ -171,6 +171,7 @@ namespace SqlServer
 				if (prev != null && (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT"))) return false;
 				if (first.Is("INSERT") && !cur.Any(x => x.Is("VALUES") || x.Is("SELECT"))) return false;
 			}
+			if (first.Is("WITH") && prev != null && prev.IsP(")")) return false;
 			if (t.Is("SET") && first.Is("UPDATE") && !cur.Any(x => x.Is("SET"))) return false;
 			if (t.Is("DELETE") || t.Is("UPDATE"))
 				if (prev != null && prev.Is("ON")) return false;
