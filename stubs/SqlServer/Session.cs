@@ -311,9 +311,9 @@ namespace SqlServer
 			{
 				case "USE":
 					{
-						string name = t[1].Name;
-						Use(name);
-						W.EnvChange(1, Db, name);
+						string before = Db;
+						Use(t[1].Name);
+						W.EnvChange(1, Db, before);
 						W.Message(false, 5701, 1, 0, "Changed database context to '" + Db + "'.", Srv.Name, "");
 						Done(done, 0, false, 0);
 						return true;
@@ -374,6 +374,7 @@ namespace SqlServer
 						{
 							string table; Sql.Identity id;
 							List<Tok> ct = Sql.CreateTable(Sql.Translate(t, this), out table, out id);
+							if (table.StartsWith("#")) ct.Insert(1, new Tok(K.Word, "TEMP", " "));
 							Run(Sql.Join(ct), f);
 							if (id != null) Catalog.SetIdentity(this, table, id);
 							Done(done, 0, false, 0);

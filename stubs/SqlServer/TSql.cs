@@ -227,6 +227,7 @@ namespace SqlServer
 						continue;
 					}
 					if (x.Kind != K.Word) continue;
+					if (x.Text.StartsWith("#")) { x.Kind = K.Quoted; x.Text = "[" + x.Text + "]"; continue; }   // #temp tables
 					bool call = i + 1 < t.Count && t[i + 1].IsP("(");
 					if (x.Is("ISNULL") && call) x.Text = "IFNULL";
 					else if (x.Is("CONVERT") && call)
