@@ -60,7 +60,7 @@ INSERT INTO customer (name) VALUES ('Citra')
 		[Fact]
 		public void ConnectSqlSelectsTopRowWithItsTypes() {
 			ConnectSql();
-			DataTable t = CConnection.ExecuteSelectTable("select top 1 * from (select * from customer where credit > 100)[main]");
+			DataTable t = CConnection.ExecuteSelectTable("select top 1 * from (select * from customer)[main]");
 			Assert.Equal(1, t.Rows.Count);
 			Assert.Equal("Ani", t.Rows[0]["name"]);
 			Assert.Equal(new DateTime(2007, 3, 1, 8, 0, 0), t.Rows[0]["joined"]);

@@ -19,7 +19,7 @@ namespace Tests {
 		public SqlServerFixture() {
 			_folder = Path.Combine(Path.GetTempPath(), "sqlstandin-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(_folder);
-			string dir = Path.GetDirectoryName(typeof(SqlServerFixture).Assembly.Location);
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			while (dir != null && !Directory.Exists(Path.Combine(dir, "stubs", "SqlServer"))) dir = Path.GetDirectoryName(dir);
 			string dll = Directory.GetFiles(Path.Combine(dir, "stubs", "SqlServer", "bin"), "SqlServer.dll", SearchOption.AllDirectories)
 				.OrderByDescending(File.GetLastWriteTimeUtc).First();
