@@ -33,10 +33,11 @@ namespace Tests {
 			if (!line.Wait(60000) || line.Result == null) throw new InvalidOperationException("SQL Server stand-in did not start");
 			_port = int.Parse(Regex.Match(line.Result, @"127\.0\.0\.1,(\d+)").Groups[1].Value);
 			Server = "127.0.0.1," + _port;
-			// ODBC: a DSN file of our own, read by unixODBC
+			// ODBC: unixODBC reads our own DSN file and driver list, FreeTDS's driver as Debian's tdsodbc installs it
+			string driver = Directory.GetDirectories("/usr/lib").Select(d => Path.Combine(d, "odbc", "libtdsodbc.so")).FirstOrDefault(File.Exists);
+			File.WriteAllText(Path.Combine(_folder, "odbcinst.ini"), "[FreeTDS]\nDriver = " + driver + "\n");
 			Environment.SetEnvironmentVariable("ODBCINI", Path.Combine(_folder, "odbc.ini"));
 			Environment.SetEnvironmentVariable("ODBCSYSINI", _folder);
-			File.WriteAllText(Path.Combine(_folder, "odbcinst.ini"), "");
 		}
 
 		/// <summary>Creates (or replaces) a database from a T-SQL script, batches split at GO lines.</summary>
@@ -54,11 +55,10 @@ namespace Tests {
 
 		/// <summary>A DSN (FreeTDS over unixODBC) reaching <paramref name="database"/> on the stand-in, as CConnection.ConnectODBC takes it: "name;UID=..;PWD=..".</summary>
 		public string Dsn(string database) {
-			// FreeTDS's driver as Debian's tdsodbc installs it: /usr/lib/<machine>/odbc/libtdsodbc.so
-			string driver = Directory.GetDirectories("/usr/lib").Select(d => Path.Combine(d, "odbc", "libtdsodbc.so")).First(File.Exists);
 			string name = database + "dsn", ini = Path.Combine(_folder, "odbc.ini");
 			if (!File.Exists(ini) || !File.ReadAllText(ini).Contains("[" + name + "]"))
-				File.AppendAllText(ini, string.Format("[{0}]\nDriver = {1}\nServer = 127.0.0.1\nPort = {2}\nTDS_Version = 7.4\nDatabase = {3}\n\n", name, driver, _port, database));
+				File.AppendAllText(ini, string.Format("[{0}]\nDriver = FreeTDS\nServer = 127.0.0.1\nPort = {1}\nTDS_Version = 7.4\nDatabase = {2}\n\n", name, _port, database));
+			Environment.SetEnvironmentVariable("ODBCINI", ini);
 			return name + ";UID=" + User + ";PWD=" + Password;
 		}
 
