@@ -31,7 +31,8 @@ namespace SqlServer
 		readonly List<string[]> _prepared = new List<string[]>();
 		readonly HashSet<string> _attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-		static readonly bool Trace = Environment.GetEnvironmentVariable("SQLSTANDIN_TRACE") == "1";
+		// SQLSTANDIN_TRACE=1 writes each statement handed to SQLite to stderr, =<file> appends it to that file
+		static readonly string Trace = Environment.GetEnvironmentVariable("SQLSTANDIN_TRACE");
 
 		public Session(Server srv, int spid) { Srv = srv; Spid = spid; }
 
@@ -586,7 +587,8 @@ namespace SqlServer
 			cols = new List<Col>(); rows = new List<object[]>();
 			sqlite3_stmt st;
 			string tail;
-			if (Trace) Console.Error.WriteLine("[" + Spid + "] " + sql);
+			if (Trace == "1") Console.Error.WriteLine("[" + Spid + "] " + sql);
+			else if (!string.IsNullOrEmpty(Trace)) lock (Srv) File.AppendAllText(Trace, "[" + Spid + "] " + sql + "\n");
 			int rc = raw.sqlite3_prepare_v2(_h, sql, out st, out tail);
 			if (rc != raw.SQLITE_OK) throw SqliteError(raw.sqlite3_errmsg(_h).utf8_to_string());
 			try
