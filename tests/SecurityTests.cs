@@ -78,15 +78,22 @@ namespace Tests {
 
 	// R2, R3: login against the users table that SECURITY/Users.sql creates, on the SQL Server stand-in.
 	[Collection("SqlServer")]
-	public class SecurityLoginTests {
+	public class SecurityLoginTests : IDisposable {
 		readonly SqlServerFixture db;
 		public SecurityLoginTests(SqlServerFixture db) { this.db = db; }
+
+		// Connect2Database loads the saved connection settings over the ones set here: save these, clear them after.
+		public void Dispose() {
+			CConnection.ServerName = CConnection.UserName = CConnection.Password = CConnection.DatabaseName = "";
+			CConnection.SaveDatabaseInformations();
+		}
 
 		void UseUsersDatabase(string name) {
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			while (!Directory.Exists(Path.Combine(dir, "003_RUNTIME"))) dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
 			db.CreateDatabase(name, File.ReadAllText(Path.Combine(dir, "003_RUNTIME/src/SECURITY/Users.sql")));
 			CConnection.ServerName = db.Server; CConnection.UserName = db.User; CConnection.Password = db.Password; CConnection.DatabaseName = name;
+			Assert.True(CConnection.SaveDatabaseInformations());
 			Assert.True(CConnection.Connect2Server() && CConnection.UseDatabase(name));
 		}
 
