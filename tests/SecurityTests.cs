@@ -88,13 +88,13 @@ namespace Tests {
 			CConnection.SaveDatabaseInformations();
 		}
 
+		// Every step that may show a message runs under UI.Message, so a message fails the test instead of waiting for a click.
 		void UseUsersDatabase(string name) {
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			while (!Directory.Exists(Path.Combine(dir, "003_RUNTIME"))) dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
 			db.CreateDatabase(name, File.ReadAllText(Path.Combine(dir, "003_RUNTIME/src/SECURITY/Users.sql")));
 			CConnection.ServerName = db.Server; CConnection.UserName = db.User; CConnection.Password = db.Password; CConnection.DatabaseName = name;
-			Assert.True(CConnection.SaveDatabaseInformations());
-			Assert.True(CConnection.Connect2Server() && CConnection.UseDatabase(name));
+			Assert.Null(UI.Message(() => Assert.True(CConnection.SaveDatabaseInformations() && CConnection.Connect2Server() && CConnection.UseDatabase(name))));
 		}
 
 		static bool IsOnline(string user) {
@@ -102,11 +102,17 @@ namespace Tests {
 			return Convert.ToBoolean(t.Rows[0][0]);
 		}
 
+		static bool Granted(string user, string password) {
+			bool granted = false;
+			Assert.Null(UI.Message(() => { CUser u = new CUser(user, password); granted = u.IsGranted(); if (granted) u.LogOut(); }));
+			return granted;
+		}
+
 		[Fact]
 		public void SplashRefusesWrongPasswordAndLetsAdminIn() {
 			UseUsersDatabase("sec_splash");
 			using (fSplash f = new fSplash()) {
-				f.Show();
+				Assert.Null(UI.Message(f.Show));
 				((Control)UI.Field(f, "evretiaTextboxUserName")).Text = "admin";
 				((Control)UI.Field(f, "evretiaPassword")).Text = "Admin";
 				Assert.Equal(CMessages.MSG_LOGIN_NOT_GRANTED, UI.Click(f, "btnOK"));
@@ -126,7 +132,7 @@ namespace Tests {
 			CUser first = new CUser("admin", "admin");
 			Assert.Null(UI.Message(() => Assert.True(first.IsGranted())));
 			Assert.Equal(CMessages.MSG_ALREADY_ONLINE, UI.Message(() => Assert.True(new CUser("admin", "admin").IsGranted())));
-			Assert.False(new CUser("nobody", "admin").IsGranted());
+			Assert.False(Granted("nobody", "admin"));
 			first.LogOut();
 			Assert.False(IsOnline("admin"));
 		}
@@ -135,7 +141,7 @@ namespace Tests {
 		public void UserManagementAddsChangesPasswordAndDeletes() {
 			UseUsersDatabase("sec_users");
 			using (fUserManagement f = new fUserManagement()) {
-				f.Show();
+				Assert.Null(UI.Message(f.Show));
 				ListBox users = (ListBox)UI.Field(f, "lstUser");
 				Control name = (Control)UI.Field(f, "evretiaTextboxUserName"), password = (Control)UI.Field(f, "evretiaPassword");
 				Assert.Equal("admin", users.Items.Count == 1 ? users.Items[0] : null);
@@ -145,16 +151,16 @@ namespace Tests {
 				password.Text = "satu";
 				Assert.Null(UI.Click(f, "btnAdd"));
 				Assert.Equal(2, users.Items.Count);
-				Assert.True(new CUser("budi", "satu").IsGranted());
+				Assert.True(Granted("budi", "satu"));
 				password.Text = "dua";
 				Assert.Null(UI.Click(f, "btnChangePassword"));
-				Assert.False(new CUser("budi", "satu").IsGranted());
-				Assert.True(new CUser("budi", "dua").IsGranted());
+				Assert.False(Granted("budi", "satu"));
+				Assert.True(Granted("budi", "dua"));
 				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), UI.Click(f, "btnDelete", DialogResult.No));
 				Assert.Equal(2, users.Items.Count);
-				UI.Click(f, "btnDelete", DialogResult.Yes);
+				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), UI.Click(f, "btnDelete", DialogResult.Yes));
 				Assert.Equal(1, users.Items.Count);
-				Assert.False(new CUser("budi", "dua").IsGranted());
+				Assert.False(Granted("budi", "dua"));
 			}
 		}
 	}
