@@ -36,14 +36,14 @@ namespace Tests {
 		public void ServerDialogRefusesEmptyFields() {
 			using (fServerInfo f = new fServerInfo()) {
 				f.Show();
-				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, UI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, SecurityUI.Click(f, "btnOK"));
 				f.ServerName = "srv";
-				Assert.Equal(CMessages.MSG_SERVER_USERNAME_EMPTY, UI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_SERVER_USERNAME_EMPTY, SecurityUI.Click(f, "btnOK"));
 				f.UserName = "sa";
-				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, UI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, SecurityUI.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.None, f.DialogResult);
 				f.Password = "pw";
-				Assert.Null(UI.Click(f, "btnOK"));
+				Assert.Null(SecurityUI.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.OK, f.DialogResult);
 			}
 		}
@@ -61,16 +61,16 @@ namespace Tests {
 				f.LockServerInformations(true);
 				f.Show();
 				Assert.Equal("sales", f.DatabaseName);
-				Assert.Equal(2, ((ComboBox)UI.Field(f, "evretiaComboDatabaseName")).Items.Count);
-				Assert.False(((Control)UI.Field(f, "evretiaTextboxServerName")).Enabled);
-				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, UI.Click(f, "btnOK"));
+				Assert.Equal(2, ((ComboBox)SecurityUI.Field(f, "evretiaComboDatabaseName")).Items.Count);
+				Assert.False(((Control)SecurityUI.Field(f, "evretiaTextboxServerName")).Enabled);
+				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, SecurityUI.Click(f, "btnOK"));
 				f.Password = "pw"; f.DatabaseName = "";
-				Assert.Equal(CMessages.MSG_DATABASE_NAME_EMPTY, UI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_DATABASE_NAME_EMPTY, SecurityUI.Click(f, "btnOK"));
 				f.ServerName = "";
-				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, UI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, SecurityUI.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.None, f.DialogResult);
 				f.ServerName = "srv"; f.DatabaseName = "master";
-				Assert.Null(UI.Click(f, "btnOK"));
+				Assert.Null(SecurityUI.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.OK, f.DialogResult);
 			}
 		}
@@ -88,13 +88,13 @@ namespace Tests {
 			CConnection.SaveDatabaseInformations();
 		}
 
-		// Every step that may show a message runs under UI.Message, so a message fails the test instead of waiting for a click.
+		// Every step that may show a message runs under SecurityUI.Message, so a message fails the test instead of waiting for a click.
 		void UseUsersDatabase(string name) {
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			while (!Directory.Exists(Path.Combine(dir, "003_RUNTIME"))) dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
 			db.CreateDatabase(name, File.ReadAllText(Path.Combine(dir, "003_RUNTIME/src/SECURITY/Users.sql")));
 			CConnection.ServerName = db.Server; CConnection.UserName = db.User; CConnection.Password = db.Password; CConnection.DatabaseName = name;
-			Assert.Null(UI.Message(() => Assert.True(CConnection.SaveDatabaseInformations() && CConnection.Connect2Server() && CConnection.UseDatabase(name))));
+			Assert.Null(SecurityUI.Message(() => Assert.True(CConnection.SaveDatabaseInformations() && CConnection.Connect2Server() && CConnection.UseDatabase(name))));
 		}
 
 		static bool IsOnline(string user) {
@@ -104,7 +104,7 @@ namespace Tests {
 
 		static bool Granted(string user, string password) {
 			bool granted = false;
-			Assert.Null(UI.Message(() => { CUser u = new CUser(user, password); granted = u.IsGranted(); if (granted) u.LogOut(); }));
+			Assert.Null(SecurityUI.Message(() => { CUser u = new CUser(user, password); granted = u.IsGranted(); if (granted) u.LogOut(); }));
 			return granted;
 		}
 
@@ -112,14 +112,14 @@ namespace Tests {
 		public void SplashRefusesWrongPasswordAndLetsAdminIn() {
 			UseUsersDatabase("sec_splash");
 			using (fSplash f = new fSplash()) {
-				Assert.Null(UI.Message(f.Show));
-				((Control)UI.Field(f, "evretiaTextboxUserName")).Text = "admin";
-				((Control)UI.Field(f, "evretiaPassword")).Text = "Admin";
-				Assert.Equal(CMessages.MSG_LOGIN_NOT_GRANTED, UI.Click(f, "btnOK"));
+				Assert.Null(SecurityUI.Message(f.Show));
+				((Control)SecurityUI.Field(f, "evretiaTextboxUserName")).Text = "admin";
+				((Control)SecurityUI.Field(f, "evretiaPassword")).Text = "Admin";
+				Assert.Equal(CMessages.MSG_LOGIN_NOT_GRANTED, SecurityUI.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.Retry, f.DialogResult);
 				Assert.False(IsOnline("admin"));
-				((Control)UI.Field(f, "evretiaPassword")).Text = "admin";
-				Assert.Null(UI.Click(f, "btnOK"));
+				((Control)SecurityUI.Field(f, "evretiaPassword")).Text = "admin";
+				Assert.Null(SecurityUI.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.OK, f.DialogResult);
 			}
 			Assert.Equal("admin", CConnection.UserLogin.Name);
@@ -130,8 +130,8 @@ namespace Tests {
 		public void OnlineUserIsWarnedAndLetInUnknownUserRefusedLogOutMarksOffline() {
 			UseUsersDatabase("sec_login");
 			CUser first = new CUser("admin", "admin");
-			Assert.Null(UI.Message(() => Assert.True(first.IsGranted())));
-			Assert.Equal(CMessages.MSG_ALREADY_ONLINE, UI.Message(() => Assert.True(new CUser("admin", "admin").IsGranted())));
+			Assert.Null(SecurityUI.Message(() => Assert.True(first.IsGranted())));
+			Assert.Equal(CMessages.MSG_ALREADY_ONLINE, SecurityUI.Message(() => Assert.True(new CUser("admin", "admin").IsGranted())));
 			Assert.False(Granted("nobody", "admin"));
 			first.LogOut();
 			Assert.False(IsOnline("admin"));
@@ -141,31 +141,31 @@ namespace Tests {
 		public void UserManagementAddsChangesPasswordAndDeletes() {
 			UseUsersDatabase("sec_users");
 			using (fUserManagement f = new fUserManagement()) {
-				Assert.Null(UI.Message(f.Show));
-				ListBox users = (ListBox)UI.Field(f, "lstUser");
-				Control name = (Control)UI.Field(f, "evretiaTextboxUserName"), password = (Control)UI.Field(f, "evretiaPassword");
+				Assert.Null(SecurityUI.Message(f.Show));
+				ListBox users = (ListBox)SecurityUI.Field(f, "lstUser");
+				Control name = (Control)SecurityUI.Field(f, "evretiaTextboxUserName"), password = (Control)SecurityUI.Field(f, "evretiaPassword");
 				Assert.Equal("admin", users.Items.Count == 1 ? users.Items[0] : null);
-				Assert.Equal(CMessages.MSG_USERNAME_EMPTY, UI.Click(f, "btnAdd"));
+				Assert.Equal(CMessages.MSG_USERNAME_EMPTY, SecurityUI.Click(f, "btnAdd"));
 				name.Text = "budi";
-				Assert.Equal(CMessages.MSG_PASSWORD_EMPTY, UI.Click(f, "btnAdd"));
+				Assert.Equal(CMessages.MSG_PASSWORD_EMPTY, SecurityUI.Click(f, "btnAdd"));
 				password.Text = "satu";
-				Assert.Null(UI.Click(f, "btnAdd"));
+				Assert.Null(SecurityUI.Click(f, "btnAdd"));
 				Assert.Equal(2, users.Items.Count);
 				Assert.True(Granted("budi", "satu"));
 				password.Text = "dua";
-				Assert.Null(UI.Click(f, "btnChangePassword"));
+				Assert.Null(SecurityUI.Click(f, "btnChangePassword"));
 				Assert.False(Granted("budi", "satu"));
 				Assert.True(Granted("budi", "dua"));
-				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), UI.Click(f, "btnDelete", DialogResult.No));
+				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), SecurityUI.Click(f, "btnDelete", DialogResult.No));
 				Assert.Equal(2, users.Items.Count);
-				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), UI.Click(f, "btnDelete", DialogResult.Yes));
-				Assert.Equal(1, users.Items.Count);
+				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), SecurityUI.Click(f, "btnDelete", DialogResult.Yes));
+				Assert.Single(users.Items);
 				Assert.False(Granted("budi", "dua"));
 			}
 		}
 	}
 
-	static class UI {
+	static class SecurityUI {
 		public static object Field(object o, string name) {
 			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 		}
