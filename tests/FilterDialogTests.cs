@@ -1,7 +1,11 @@
 using System;
 using System.Data;
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using C1.Win.C1Input;
+using db2Text;
+using db2Text.Class;
 using RUNTIME.DATABASE;
 using RUNTIME.Filter;
 using Xunit;
@@ -12,7 +16,10 @@ namespace Tests {
 	public class FilterDialogTests {
 		const string Query = "select Name, Age, Born, Active, Photo from Customer";
 
+		readonly SqlServerFixture db;
+
 		public FilterDialogTests(SqlServerFixture db) {
+			this.db = db;
 			db.CreateDatabase("FilterTest",
 				"create table Customer (Name nvarchar(50), Age int, Born datetime, Active bit, Photo varbinary(10))\n" +
 				"insert into Customer values ('O''Neil', 38, '1990-05-06T10:00:00', 0, null)\n" +
@@ -67,25 +74,94 @@ namespace Tests {
 			return names;
 		}
 
+		static T Field<T>(object form, string name) {
+			return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		}
+
+		// answers the dialog FMain opens; what fails in there closes it and is kept for the test
+		Exception failure;
+		Action<Form> Answer(Action<FormFilter> user) {
+			return delegate(Form top) {
+				try { user((FormFilter)top); }
+				catch (Exception e) { failure = e; top.Close(); }
+			};
+		}
+
+		// D9: Filter in the main window, a condition on a text, a number, a date and a yes/no column;
+		// the criteria show in the filter box, apply to preview and export, are saved with the query and come back.
 		[Fact]
-		public void EachColumnTypeFiltersThePreviewQuery() {
-			FormFilter ffm = Open(null, delegate(FormFilter f) {
-				Assert.Equal(4, Tabs(f).TabCount); // Photo (varbinary) gets no tab
-				Condition(f, "Name", "not equal to");
-				ComboBox name = Get<ComboBox>(f, "Name", "cmbEqualTo");
-				Assert.Equal(6, name.Items.Count); // distinct names from the query
-				name.Text = "O'Neil";
-				Condition(f, "Age", "greater than");
-				Get<C1NumericEdit>(f, "Age", "txtNumericValue").Value = 30m;
-				Condition(f, "Born", "equal to");
-				Get<DateTimePicker>(f, "Born", "txtDate").Value = new DateTime(1990, 5, 6);
-				Condition(f, "Active", "equal to");
-				Get<ComboBox>(f, "Active", "cmbEqualTo").SelectedIndex = 0;
-			});
-			Assert.Equal("[Name] is not equal to O'Neil\r\n[Age] is greater than 30\r\n" +
-				"[Born] is equal to Sunday, 06 May 1990\r\n[Active] is equal to Yes/True", ffm.CriteriaDescription);
-			Assert.Equal("Echo;Foxtrot;", Rows(ffm.GetCriteriaValue(false, true, "and")));
-			Assert.Equal("* Name", Tabs(ffm).TabPages[0].Text);
+		public void MainWindowFilterAppliesToPreviewAndExportAndIsSavedWithTheQuery() {
+			string dir = Path.Combine(Path.GetTempPath(), "filter-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			CMain._configurationSettingFileName = Path.Combine(dir, "db2Text.dat");
+			CMain.LoadResource();
+			DataRow query = CMain.MasterQuery.NewRow();
+			query["name"] = "Customers";
+			query["sql_query"] = Query;
+			query["server_name"] = db.Server;
+			query["database_name"] = "FilterTest";
+			query["database_user_name"] = db.User;
+			query["database_password"] = db.Password;
+			CMain.MasterQuery.Rows.Add(query);
+			CMain.SaveResource();
+			CMain.LoadResource();
+			string description = "[Name] is not equal to O'Neil\r\n[Age] is greater than 30\r\n" +
+				"[Born] is equal to Sunday, 06 May 1990\r\n[Active] is equal to Yes/True";
+			using (User user = new User())
+			using (FMain main = new FMain()) {
+				main.Show();
+				user.Handle = Answer(delegate(FormFilter f) {
+					Assert.Equal("Filter : Customers", f.Text);
+					Assert.Equal(4, Tabs(f).TabCount); // Photo (varbinary) gets no tab
+					Condition(f, "Name", "not equal to");
+					ComboBox name = Get<ComboBox>(f, "Name", "cmbEqualTo");
+					Assert.Equal(6, name.Items.Count); // distinct names from the query
+					name.Text = "O'Neil";
+					Condition(f, "Age", "greater than");
+					Get<C1NumericEdit>(f, "Age", "txtNumericValue").Value = 30m;
+					Condition(f, "Born", "equal to");
+					Get<DateTimePicker>(f, "Born", "txtDate").Value = new DateTime(1990, 5, 6);
+					Condition(f, "Active", "equal to");
+					Get<ComboBox>(f, "Active", "cmbEqualTo").SelectedIndex = 0;
+					f.AcceptButton.PerformClick();
+				});
+				Field<Button>(main, "btnFilter").PerformClick();
+				Assert.Null(failure);
+				Assert.Equal(description, Field<TextBox>(main, "txtFilter").Text);
+
+				DataTable shown = null;
+				user.Handle = delegate(Form p) { shown = ((FPreview)p).DataSource; p.Close(); };
+				Field<MenuItem>(main, "mnuPreview").PerformClick();
+				Assert.Equal("Echo;Foxtrot;", string.Join(";", Array.ConvertAll(shown.Select("", "Name"), r => r["Name"] + "")) + ";");
+
+				user.FileName = Path.Combine(dir, "customers.csv");
+				Field<MenuItem>(main, "mnuExport").PerformClick();
+				string[] lines = File.ReadAllLines(user.FileName);
+				Array.Sort(lines);
+				Assert.Equal(2, lines.Length);
+				Assert.StartsWith("Echo", lines[0]);
+				Assert.StartsWith("Foxtrot", lines[1]);
+				Field<MenuItem>(main, "mnuSaveSetting").PerformClick();
+			}
+
+			CMain.LoadResource();
+			using (User user = new User())
+			using (FMain main = new FMain()) {
+				main.Show();
+				Assert.Equal(description, Field<TextBox>(main, "txtFilter").Text);
+				user.Handle = Answer(delegate(FormFilter f) {
+					Assert.Equal("* Name", Tabs(f).TabPages[0].Text);
+					Assert.Equal("not equal to", Get<ComboBox>(f, "Name", "cmbCondition").Text);
+					Assert.Equal("O'Neil", Get<ComboBox>(f, "Name", "cmbEqualTo").Text);
+					Assert.Equal(30m, Get<C1NumericEdit>(f, "Age", "txtNumericValue").Value);
+					Assert.Equal(description, f.CriteriaDescription);
+					f.CancelButton.PerformClick();
+				});
+				Field<Button>(main, "btnFilter").PerformClick();
+				Assert.Null(failure);
+				Assert.Equal(description, Field<TextBox>(main, "txtFilter").Text);
+			}
+			Directory.Delete(dir, true);
 		}
 
 		[Fact]

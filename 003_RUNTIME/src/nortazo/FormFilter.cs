@@ -167,7 +167,6 @@ namespace RUNTIME.Filter
 						continue;
 				}
 				((IFilter)panel).FilterMapping = mapping;
-				panel.Dock = DockStyle.Fill;
 
 				TabPage tabPage = new TabPage(mapping.AliasFieldName);
 				tabPage.Controls.Add(panel);
