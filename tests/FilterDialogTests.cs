@@ -22,7 +22,7 @@ namespace Tests {
 			this.db = db;
 			db.CreateDatabase("FilterTest",
 				"create table Customer (Name nvarchar(50), Age int, Born datetime, Active bit, Photo varbinary(10))\n" +
-				"insert into Customer values ('O''Neil', 38, '1990-05-06T10:00:00', 0, null)\n" +
+				"insert into Customer values ('O''Nëil', 38, '1990-05-06T10:00:00', 0, null)\n" +
 				"insert into Customer values ('Bravo', 35, '1990-05-06T08:30:00', 0, null)\n" +
 				"insert into Customer values ('Charlie', 25, '1990-05-06T12:00:00', 1, null)\n" +
 				"insert into Customer values ('Delta', 35, '1985-12-24T00:00:00', 1, null)\n" +
@@ -105,7 +105,7 @@ namespace Tests {
 			CMain.MasterQuery.Rows.Add(query);
 			CMain.SaveResource();
 			CMain.LoadResource();
-			string description = "[Name] is not equal to O'Neil\r\n[Age] is greater than 30\r\n" +
+			string description = "[Name] is not equal to O'Nëil\r\n[Age] is greater than 30\r\n" +
 				"[Born] is equal to Sunday, 06 May 1990\r\n[Active] is equal to Yes/True";
 			using (User user = new User())
 			using (FMain main = new FMain()) {
@@ -116,7 +116,7 @@ namespace Tests {
 					Condition(f, "Name", "not equal to");
 					ComboBox name = Get<ComboBox>(f, "Name", "cmbEqualTo");
 					Assert.Equal(6, name.Items.Count); // distinct names from the query
-					name.Text = "O'Neil";
+					name.Text = "O'Nëil";
 					Condition(f, "Age", "greater than");
 					Get<C1NumericEdit>(f, "Age", "txtNumericValue").Value = 30m;
 					Condition(f, "Born", "equal to");
@@ -152,7 +152,7 @@ namespace Tests {
 				user.Handle = Answer(delegate(FormFilter f) {
 					Assert.Equal("* Name", Tabs(f).TabPages[0].Text);
 					Assert.Equal("not equal to", Get<ComboBox>(f, "Name", "cmbCondition").Text);
-					Assert.Equal("O'Neil", Get<ComboBox>(f, "Name", "cmbEqualTo").Text);
+					Assert.Equal("O'Nëil", Get<ComboBox>(f, "Name", "cmbEqualTo").Text);
 					Assert.Equal(30m, Get<C1NumericEdit>(f, "Age", "txtNumericValue").Value);
 					Assert.Equal(description, f.CriteriaDescription);
 					f.CancelButton.PerformClick();
@@ -168,7 +168,7 @@ namespace Tests {
 		public void OneOfAndBetweenComeBackFromTheSavedXML() {
 			FormFilter ffm = Open(null, delegate(FormFilter f) {
 				Condition(f, "Name", "one of");
-				foreach (string name in new string[] { "O'Neil", "Bravo", "Echo" }) {
+				foreach (string name in new string[] { "O'Nëil", "Bravo", "Echo" }) {
 					Get<ComboBox>(f, "Name", "cmbEqualTo").Text = name;
 					Get<Button>(f, "Name", "btnAddOneOf").PerformClick();
 				}
@@ -184,10 +184,10 @@ namespace Tests {
 			});
 			string description = ffm.CriteriaDescription;
 			string criteria = ffm.GetCriteriaValue(false, true, "and");
-			Assert.Equal("[Name] is one of (O'Neil, Bravo, Echo)\r\n[Age] is between 36 AND 45\r\n" +
+			Assert.Equal("[Name] is one of (O'Nëil, Bravo, Echo)\r\n[Age] is between 36 AND 45\r\n" +
 				"[Born] is between Sun, 06 May 1990 09:00:00 AND Sun, 06 May 1990 22:00:00\r\n" +
 				"[Active] is equal to No/False", description);
-			Assert.Equal("O'Neil;", Rows(criteria));
+			Assert.Equal("O'Nëil;", Rows(criteria));
 
 			// reopening shows the saved filter and gives the same criteria
 			FormFilter again = Open(ffm.SelectedValueXML, delegate(FormFilter f) {

@@ -762,7 +762,7 @@ namespace RUNTIME
 				    else
 				    {
 					    string result;
-					    result = System.Text.Encoding.ASCII.GetString(newMemoryStream.ToArray());
+					    result = System.Text.Encoding.UTF8.GetString(newMemoryStream.ToArray());
 					    return result;
 				    }
 				}
