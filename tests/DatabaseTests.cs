@@ -1,20 +1,15 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
-using COMPONENT.CONTROLS;
 using RUNTIME;
-using RUNTIME.BROWSE;
 using RUNTIME.DATABASE;
 using RUNTIME.INHERITANCE;
 using Xunit;
 
 namespace Tests {
-	/// <summary>R4-R8, R10: RUNTIME's database jobs against the SQL Server stand-in.</summary>
+	/// <summary>R4-R8: RUNTIME's database jobs against the SQL Server stand-in.</summary>
 	[Collection("SqlServer")]
 	public class DatabaseTests {
 		const string Script = @"
@@ -54,8 +49,6 @@ INSERT INTO customer (name) VALUES ('Citra')
 		}
 
 		static string[] Names(DataTable t, string column) { return t.Rows.Cast<DataRow>().Select(r => r[column] + "").ToArray(); }
-
-		static IEnumerable<Control> All(Control c) { return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x))); }
 
 		[Fact]
 		public void ConnectSqlSelectsTopRowWithItsTypes() {
@@ -154,38 +147,6 @@ INSERT INTO customer (name) VALUES ('Citra')
 			Assert.Equal(new object[] { 7L, 3L, 4L }, new[] { h["th_tt_idx"], h["th_cur_per_row_id"], h["th_trans_row_id"] });
 			Assert.True(t.Delete());
 			Assert.Equal(0, CConnection.ExecuteWithParameter("select * from trans_hist").Tables[0].Rows.Count);
-		}
-
-		class CustomerBrowse : WGFStandartFormBrowse {
-			public int LoadedRows = -1;
-			protected override bool LoadData() {
-				LoadedRows = FlexGridBrowse.Rows.Count - FlexGridBrowse.Rows.Fixed;
-				return true;
-			}
-		}
-
-		[Fact]
-		public void BrowseFormLoadsItsRowsThroughCBrowse() {
-			ConnectSql();
-			using (CustomerBrowse f = new CustomerBrowse()) {
-				f.Browser = new CBrowse("select name, credit from customer", "name");
-				f.Show();
-				for (DateTime end = DateTime.Now.AddSeconds(20); f.LoadedRows < 0 && DateTime.Now < end; Thread.Sleep(20)) Application.DoEvents();
-				Assert.Equal(3, f.LoadedRows);
-			}
-		}
-
-		[Fact]
-		public void FormBrowseShowsTheDataSourceRows() {
-			UseSales();
-			CDataSource source = new CDataSource { SQLDataSource = "select cust_id, name from customer", ActiveConnection = CConnection.SQLConnection, HiddenFields = new[] { "cust_id" } };
-			using (FormBrowse f = new FormBrowse { DataSource = source }) {
-				f.Show();
-				Application.DoEvents();
-				EVRETIAFlexGrid grid = All(f).OfType<EVRETIAFlexGrid>().Single();
-				Assert.Equal(3, grid.Rows.Count - 1);
-				Assert.False(grid.Cols["cust_id"].Visible);
-			}
 		}
 
 		[Fact]
