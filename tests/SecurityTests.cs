@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using RUNTIME;
 using RUNTIME.DATABASE;
 using RUNTIME.DATABASE.FORMS;
+using RUNTIME.INHERITANCE;
 using RUNTIME.SECURITY;
 using Xunit;
 
@@ -135,6 +136,36 @@ namespace Tests {
 			Assert.False(Granted("nobody", "admin"));
 			first.LogOut();
 			Assert.False(IsOnline("admin"));
+		}
+
+		// R2: with saved settings InitApplication goes straight to the login window; the main window shows the
+		// user and the connection, and closing it asks first (answering Yes ends the application, and the test host).
+		[Fact]
+		public void ShellLogsInShowsConnectionAndAsksBeforeClosing() {
+			UseUsersDatabase("sec_shell");
+			Timer login = new Timer();
+			login.Interval = 50;
+			login.Tick += delegate {
+				foreach (Form f in Application.OpenForms)
+					if (f is fSplash && f.Visible) {
+						login.Stop();
+						((Control)SecurityUI.Field(f, "evretiaTextboxUserName")).Text = "admin";
+						((Control)SecurityUI.Field(f, "evretiaPassword")).Text = "admin";
+						f.BeginInvoke((Action)(() => ((Button)SecurityUI.Field(f, "btnOK")).PerformClick()));
+						break;
+					}
+			};
+			login.Start();
+			Assert.Null(SecurityUI.Message(() => Assert.True(WGFStandartFormMain.InitApplication(true, null))));
+			Assert.True(IsOnline("admin"));
+			WGFStandartFormMain main = new WGFStandartFormMain();
+			main.Show();
+			Assert.Equal("admin", ((StatusBarPanel)SecurityUI.Field(main, "stbUser")).Text);
+			Assert.Equal(@"\\" + db.Server + @"\sec_shell", ((StatusBarPanel)SecurityUI.Field(main, "stbConnectionInfo")).Text);
+			main.ConfirmOnExit = true;
+			Assert.Equal(string.Format(CMessages.MSG_MAIN_CLOSING, Application.ProductName), SecurityUI.Message(main.Close, DialogResult.No));
+			Assert.True(main.Visible && IsOnline("admin"));
+			main.Dispose();
 		}
 
 		[Fact]
