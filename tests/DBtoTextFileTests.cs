@@ -323,6 +323,31 @@ namespace Tests {
 		}
 
 		[Fact]
+		public void PrintAsReportShowsTheQueryReportWithItsRows() {
+			AddQuery(db.Password, "");
+			FMain f = Open();
+			string report = Path.Combine(Application.StartupPath, "Customers.rpt");
+			File.WriteAllText(report, "");
+			try {
+				List<string> shown = new List<string>();
+				user.Handle = delegate(Form r) {
+					shown.Add(r.Text);
+					foreach (Control c in All(r)) { if (c is DataGridView) shown.Add(((DataGridView)c).Rows.Count + " rows"); }
+					r.Close();
+				};
+				Click(f, "mnuShowReport");
+				Assert.Equal(new string[] { "Report : Customers", "2 rows" }, shown.ToArray());
+			}
+			finally { File.Delete(report); }
+		}
+
+		static List<Control> All(Control parent) {
+			List<Control> all = new List<Control>();
+			foreach (Control c in parent.Controls) { all.Add(c); all.AddRange(All(c)); }
+			return all;
+		}
+
+		[Fact]
 		public void FieldDefinitionWritesTtxLinesAndXmlSchema() {
 			AddQuery(db.Password, "");
 			FMain f = Open();

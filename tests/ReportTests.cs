@@ -6,7 +6,7 @@ using RUNTIME.REPORT;
 using Xunit;
 
 namespace Tests {
-	// R15, D13: CReport.ShowReport loads the report file, gives it the data and shows the window.
+	// R15: CReport.ShowReport loads the report file, gives it the data and shows the window.
 	public class ReportTests {
 		static DataTable Sales() {
 			DataTable table = new DataTable("Sales");
