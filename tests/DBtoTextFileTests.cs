@@ -332,19 +332,13 @@ namespace Tests {
 				List<string> shown = new List<string>();
 				user.Handle = delegate(Form r) {
 					shown.Add(r.Text);
-					foreach (Control c in All(r)) { if (c is DataGridView) shown.Add(((DataGridView)c).Rows.Count + " rows"); }
+					shown.Add(ReportTests.Find<DataGridView>(r).Rows.Count + " rows");
 					r.Close();
 				};
 				Click(f, "mnuShowReport");
 				Assert.Equal(new string[] { "Report : Customers", "2 rows" }, shown.ToArray());
 			}
 			finally { File.Delete(report); }
-		}
-
-		static List<Control> All(Control parent) {
-			List<Control> all = new List<Control>();
-			foreach (Control c in parent.Controls) { all.Add(c); all.AddRange(All(c)); }
-			return all;
 		}
 
 		[Fact]

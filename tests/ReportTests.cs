@@ -1,6 +1,5 @@
 using System.Data;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using RUNTIME.REPORT;
 using Xunit;
@@ -17,7 +16,7 @@ namespace Tests {
 			return table;
 		}
 
-		static T Find<T>(Control parent) where T : Control {
+		internal static T Find<T>(Control parent) where T : Control {
 			foreach (Control c in parent.Controls) {
 				T found = c as T ?? Find<T>(c);
 				if (found != null) return found;
@@ -48,25 +47,9 @@ namespace Tests {
 
 		[Fact]
 		public void MissingReportFileIsReported() {
-			// CRuntime.MsgError shows a modal MessageBox; under Mono it is a form in Application.OpenForms
-			// titled "Error", its text kept in the field msgbox_text. A timer reads it and closes it.
 			string message = null;
-			Timer timer = new Timer();
-			timer.Interval = 100;
-			timer.Tick += delegate {
-				foreach (Form f in Application.OpenForms) {
-					if (f.Text != "Error") continue;
-					timer.Stop();
-					FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-					message = text == null ? "" : (string)text.GetValue(f);
-					f.Close();
-					return;
-				}
-			};
-			timer.Start();
 			using (CReport report = new CReport()) {
-				report.ShowReport("ReportTestsNoSuchReport.rpt", Sales(), false, false);
-				timer.Dispose();
+				message = Dialogs.Message(() => report.ShowReport("ReportTestsNoSuchReport.rpt", Sales(), false, false));
 				Assert.False(report.Visible);
 			}
 			Assert.NotNull(message);

@@ -37,14 +37,14 @@ namespace Tests {
 		public void ServerDialogRefusesEmptyFields() {
 			using (fServerInfo f = new fServerInfo()) {
 				f.Show();
-				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, SecurityUI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, Dialogs.Click(f, "btnOK"));
 				f.ServerName = "srv";
-				Assert.Equal(CMessages.MSG_SERVER_USERNAME_EMPTY, SecurityUI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_SERVER_USERNAME_EMPTY, Dialogs.Click(f, "btnOK"));
 				f.UserName = "sa";
-				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, SecurityUI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, Dialogs.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.None, f.DialogResult);
 				f.Password = "pw";
-				Assert.Null(SecurityUI.Click(f, "btnOK"));
+				Assert.Null(Dialogs.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.OK, f.DialogResult);
 			}
 		}
@@ -62,16 +62,16 @@ namespace Tests {
 				f.LockServerInformations(true);
 				f.Show();
 				Assert.Equal("sales", f.DatabaseName);
-				Assert.Equal(2, ((ComboBox)SecurityUI.Field(f, "evretiaComboDatabaseName")).Items.Count);
-				Assert.False(((Control)SecurityUI.Field(f, "evretiaTextboxServerName")).Enabled);
-				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, SecurityUI.Click(f, "btnOK"));
+				Assert.Equal(2, ((ComboBox)Dialogs.Field(f, "evretiaComboDatabaseName")).Items.Count);
+				Assert.False(((Control)Dialogs.Field(f, "evretiaTextboxServerName")).Enabled);
+				Assert.Equal(CMessages.MSG_SERVER_PASSWORD_EMPTY, Dialogs.Click(f, "btnOK"));
 				f.Password = "pw"; f.DatabaseName = "";
-				Assert.Equal(CMessages.MSG_DATABASE_NAME_EMPTY, SecurityUI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_DATABASE_NAME_EMPTY, Dialogs.Click(f, "btnOK"));
 				f.ServerName = "";
-				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, SecurityUI.Click(f, "btnOK"));
+				Assert.Equal(CMessages.MSG_SERVER_NAME_EMPTY, Dialogs.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.None, f.DialogResult);
 				f.ServerName = "srv"; f.DatabaseName = "master";
-				Assert.Null(SecurityUI.Click(f, "btnOK"));
+				Assert.Null(Dialogs.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.OK, f.DialogResult);
 			}
 		}
@@ -89,13 +89,13 @@ namespace Tests {
 			CConnection.SaveDatabaseInformations();
 		}
 
-		// Every step that may show a message runs under SecurityUI.Message, so a message fails the test instead of waiting for a click.
+		// Every step that may show a message runs under Dialogs.Message, so a message fails the test instead of waiting for a click.
 		void UseUsersDatabase(string name) {
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			while (!Directory.Exists(Path.Combine(dir, "003_RUNTIME"))) dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
 			db.CreateDatabase(name, File.ReadAllText(Path.Combine(dir, "003_RUNTIME/src/SECURITY/Users.sql")));
 			CConnection.ServerName = db.Server; CConnection.UserName = db.User; CConnection.Password = db.Password; CConnection.DatabaseName = name;
-			Assert.Null(SecurityUI.Message(() => Assert.True(CConnection.SaveDatabaseInformations() && CConnection.Connect2Server() && CConnection.UseDatabase(name))));
+			Assert.Null(Dialogs.Message(() => Assert.True(CConnection.SaveDatabaseInformations() && CConnection.Connect2Server() && CConnection.UseDatabase(name))));
 		}
 
 		static bool IsOnline(string user) {
@@ -105,7 +105,7 @@ namespace Tests {
 
 		static bool Granted(string user, string password) {
 			bool granted = false;
-			Assert.Null(SecurityUI.Message(() => { CUser u = new CUser(user, password); granted = u.IsGranted(); if (granted) u.LogOut(); }));
+			Assert.Null(Dialogs.Message(() => { CUser u = new CUser(user, password); granted = u.IsGranted(); if (granted) u.LogOut(); }));
 			return granted;
 		}
 
@@ -113,14 +113,14 @@ namespace Tests {
 		public void SplashRefusesWrongPasswordAndLetsAdminIn() {
 			UseUsersDatabase("sec_splash");
 			using (fSplash f = new fSplash()) {
-				Assert.Null(SecurityUI.Message(f.Show));
-				((Control)SecurityUI.Field(f, "evretiaTextboxUserName")).Text = "admin";
-				((Control)SecurityUI.Field(f, "evretiaPassword")).Text = "Admin";
-				Assert.Equal(CMessages.MSG_LOGIN_NOT_GRANTED, SecurityUI.Click(f, "btnOK"));
+				Assert.Null(Dialogs.Message(f.Show));
+				((Control)Dialogs.Field(f, "evretiaTextboxUserName")).Text = "admin";
+				((Control)Dialogs.Field(f, "evretiaPassword")).Text = "Admin";
+				Assert.Equal(CMessages.MSG_LOGIN_NOT_GRANTED, Dialogs.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.Retry, f.DialogResult);
 				Assert.False(IsOnline("admin"));
-				((Control)SecurityUI.Field(f, "evretiaPassword")).Text = "admin";
-				Assert.Null(SecurityUI.Click(f, "btnOK"));
+				((Control)Dialogs.Field(f, "evretiaPassword")).Text = "admin";
+				Assert.Null(Dialogs.Click(f, "btnOK"));
 				Assert.Equal(DialogResult.OK, f.DialogResult);
 			}
 			Assert.Equal("admin", CConnection.UserLogin.Name);
@@ -131,8 +131,8 @@ namespace Tests {
 		public void OnlineUserIsWarnedAndLetInUnknownUserRefusedLogOutMarksOffline() {
 			UseUsersDatabase("sec_login");
 			CUser first = new CUser("admin", "admin");
-			Assert.Null(SecurityUI.Message(() => Assert.True(first.IsGranted())));
-			Assert.Equal(CMessages.MSG_ALREADY_ONLINE, SecurityUI.Message(() => Assert.True(new CUser("admin", "admin").IsGranted())));
+			Assert.Null(Dialogs.Message(() => Assert.True(first.IsGranted())));
+			Assert.Equal(CMessages.MSG_ALREADY_ONLINE, Dialogs.Message(() => Assert.True(new CUser("admin", "admin").IsGranted())));
 			Assert.False(Granted("nobody", "admin"));
 			first.LogOut();
 			Assert.False(IsOnline("admin"));
@@ -149,21 +149,21 @@ namespace Tests {
 				foreach (Form f in Application.OpenForms)
 					if (f is fSplash && f.Visible) {
 						login.Stop();
-						((Control)SecurityUI.Field(f, "evretiaTextboxUserName")).Text = "admin";
-						((Control)SecurityUI.Field(f, "evretiaPassword")).Text = "admin";
-						f.BeginInvoke((Action)(() => ((Button)SecurityUI.Field(f, "btnOK")).PerformClick()));
+						((Control)Dialogs.Field(f, "evretiaTextboxUserName")).Text = "admin";
+						((Control)Dialogs.Field(f, "evretiaPassword")).Text = "admin";
+						f.BeginInvoke((Action)(() => ((Button)Dialogs.Field(f, "btnOK")).PerformClick()));
 						break;
 					}
 			};
 			login.Start();
-			Assert.Null(SecurityUI.Message(() => Assert.True(WGFStandartFormMain.InitApplication(true, null))));
+			Assert.Null(Dialogs.Message(() => Assert.True(WGFStandartFormMain.InitApplication(true, null))));
 			Assert.True(IsOnline("admin"));
 			WGFStandartFormMain main = new WGFStandartFormMain();
 			main.Show();
-			Assert.Equal("admin", ((StatusBarPanel)SecurityUI.Field(main, "stbUser")).Text);
-			Assert.Equal(@"\\" + db.Server + @"\sec_shell", ((StatusBarPanel)SecurityUI.Field(main, "stbConnectionInfo")).Text);
+			Assert.Equal("admin", ((StatusBarPanel)Dialogs.Field(main, "stbUser")).Text);
+			Assert.Equal(@"\\" + db.Server + @"\sec_shell", ((StatusBarPanel)Dialogs.Field(main, "stbConnectionInfo")).Text);
 			main.ConfirmOnExit = true;
-			Assert.Equal(string.Format(CMessages.MSG_MAIN_CLOSING, Application.ProductName), SecurityUI.Message(main.Close, DialogResult.No));
+			Assert.Equal(string.Format(CMessages.MSG_MAIN_CLOSING, Application.ProductName), Dialogs.Message(main.Close, DialogResult.No));
 			Assert.True(main.Visible && IsOnline("admin"));
 			main.Dispose();
 		}
@@ -172,55 +172,27 @@ namespace Tests {
 		public void UserManagementAddsChangesPasswordAndDeletes() {
 			UseUsersDatabase("sec_users");
 			using (fUserManagement f = new fUserManagement()) {
-				Assert.Null(SecurityUI.Message(f.Show));
-				ListBox users = (ListBox)SecurityUI.Field(f, "lstUser");
-				Control name = (Control)SecurityUI.Field(f, "evretiaTextboxUserName"), password = (Control)SecurityUI.Field(f, "evretiaPassword");
+				Assert.Null(Dialogs.Message(f.Show));
+				ListBox users = (ListBox)Dialogs.Field(f, "lstUser");
+				Control name = (Control)Dialogs.Field(f, "evretiaTextboxUserName"), password = (Control)Dialogs.Field(f, "evretiaPassword");
 				Assert.Equal("admin", users.Items.Count == 1 ? users.Items[0] : null);
-				Assert.Equal(CMessages.MSG_USERNAME_EMPTY, SecurityUI.Click(f, "btnAdd"));
+				Assert.Equal(CMessages.MSG_USERNAME_EMPTY, Dialogs.Click(f, "btnAdd"));
 				name.Text = "budi";
-				Assert.Equal(CMessages.MSG_PASSWORD_EMPTY, SecurityUI.Click(f, "btnAdd"));
+				Assert.Equal(CMessages.MSG_PASSWORD_EMPTY, Dialogs.Click(f, "btnAdd"));
 				password.Text = "satu";
-				Assert.Null(SecurityUI.Click(f, "btnAdd"));
+				Assert.Null(Dialogs.Click(f, "btnAdd"));
 				Assert.Equal(2, users.Items.Count);
 				Assert.True(Granted("budi", "satu"));
 				password.Text = "dua";
-				Assert.Null(SecurityUI.Click(f, "btnChangePassword"));
+				Assert.Null(Dialogs.Click(f, "btnChangePassword"));
 				Assert.False(Granted("budi", "satu"));
 				Assert.True(Granted("budi", "dua"));
-				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), SecurityUI.Click(f, "btnDelete", DialogResult.No));
+				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), Dialogs.Click(f, "btnDelete", DialogResult.No));
 				Assert.Equal(2, users.Items.Count);
-				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), SecurityUI.Click(f, "btnDelete", DialogResult.Yes));
+				Assert.Equal(CMessages.GetMessageDeleteConfirmation("budi"), Dialogs.Click(f, "btnDelete", DialogResult.Yes));
 				Assert.Single(users.Items);
 				Assert.False(Granted("budi", "dua"));
 			}
-		}
-	}
-
-	static class SecurityUI {
-		public static object Field(object o, string name) {
-			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-		}
-
-		public static string Click(Form f, string button, DialogResult answer = DialogResult.OK) {
-			return Message(() => ((Button)Field(f, button)).PerformClick(), answer);
-		}
-
-		// Runs act, answers each message box CRuntime shows (Mono's MessageBoxForm) and returns the last message, or null.
-		public static string Message(Action act, DialogResult answer = DialogResult.OK) {
-			string text = null;
-			Timer t = new Timer();
-			t.Interval = 50;
-			t.Tick += delegate {
-				foreach (Form box in Application.OpenForms)
-					if (box.GetType().Name == "MessageBoxForm" && box.Visible) {
-						text = (string)Field(box, "msgbox_text");
-						box.DialogResult = answer;
-						break;
-					}
-			};
-			t.Start();
-			try { act(); } finally { t.Stop(); t.Dispose(); }
-			return text;
 		}
 	}
 }
