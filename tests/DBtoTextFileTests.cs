@@ -165,6 +165,33 @@ namespace Tests {
 			Assert.Equal(new string[] { "DB to Text File v.1.0.0.0|Version 1.0.0.0|Customers|True|Copyright©2008|www.vendor.example|5", "FAbout|Version 1.0.0.0" }, seen.ToArray());
 		}
 
+		// The pointer resting on each button with a tooltip in turn (ticks of the program's own message loop): the tip
+		// shows at once and the program keeps running.
+		[Fact]
+		public void ButtonTooltipsShowAtOnceAndTheProgramKeepsRunning() {
+			List<string> shown = new List<string>();
+			Queue<string> buttons = new Queue<string>(new string[] { "btnRefresh", "cmdSaveSetting", "btnExport", "btnFilter", "btnPreview" });
+			Control button = null;
+			using (Timer rest = new Timer()) {
+				user.OnMain = delegate(FMain f) {
+					rest.Interval = 300;
+					rest.Tick += delegate {
+						if (button != null) {
+							ToolTip tip = Get<ToolTip>(f, "toolTip1");
+							shown.Add(tip.GetToolTip(button) + "|" + typeof(ToolTip).GetProperty("Visible", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip));
+							typeof(Control).GetMethod("OnMouseLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+						}
+						if (buttons.Count == 0) { rest.Stop(); Click(f, "mnuExit"); return; }
+						button = Get<Control>(f, buttons.Dequeue());
+						typeof(Control).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+					};
+					rest.Start();
+				};
+				typeof(CMain).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+			}
+			Assert.Equal(new string[] { "Refresh|True", "Save Setting|True", "Export|True", "Filter|True", "Preview|True" }, shown.ToArray());
+		}
+
 		[Fact]
 		public void NewQueryRefusesAnEmptyNameThenIsSaved() {
 			AddQuery(db.Password, "");

@@ -768,6 +768,7 @@ namespace db2Text {
 			// toolTip1
 			// 
 			this.toolTip1.AutomaticDelay = 0;
+			this.toolTip1.AutoPopDelay = 5000;
 			this.toolTip1.ShowAlways = true;
 			// 
 			// statusBar1
