@@ -174,16 +174,16 @@ namespace Tests {
 			Control button = null;
 			using (Timer rest = new Timer()) {
 				user.OnMain = delegate(FMain f) {
+					ToolTip tip = Get<ToolTip>(f, "toolTip1");
 					rest.Interval = 300;
 					rest.Tick += delegate {
 						if (button != null) {
-							ToolTip tip = Get<ToolTip>(f, "toolTip1");
 							shown.Add(tip.GetToolTip(button) + "|" + typeof(ToolTip).GetProperty("Visible", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip));
-							typeof(Control).GetMethod("OnMouseLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+							Call(button, "OnMouseLeave", EventArgs.Empty);
 						}
 						if (buttons.Count == 0) { rest.Stop(); Click(f, "mnuExit"); return; }
 						button = Get<Control>(f, buttons.Dequeue());
-						typeof(Control).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+						Call(button, "OnMouseEnter", EventArgs.Empty);
 					};
 					rest.Start();
 				};
