@@ -165,7 +165,14 @@ namespace Tests {
 			main.ConfirmOnExit = true;
 			Assert.Equal(string.Format(CMessages.MSG_MAIN_CLOSING, Application.ProductName), Dialogs.Message(main.Close, DialogResult.No));
 			Assert.True(main.Visible && IsOnline("admin"));
-			main.Dispose();
+			// Yes: the handler runs once (a second run, as Mono's Application.Exit would raise it, cancels here), logs out and closes
+			int runs = 0;
+			main.ApplicationExit += delegate(ref bool cancel) { cancel = ++runs > 1; };
+			Assert.Equal(string.Format(CMessages.MSG_MAIN_CLOSING, Application.ProductName), Dialogs.Message(main.Close, DialogResult.Yes));
+			Assert.Equal(1, runs);
+			Assert.False(IsOnline("admin"));
+			Assert.True(main.IsDisposed);
+			Application.DoEvents();	// takes the quit message Application.Exit posts, which would end the next test's dialog
 		}
 
 		[Fact]

@@ -434,6 +434,7 @@ namespace RUNTIME.INHERITANCE
 						CRuntime.MsgError(ex);
 					}
 				}
+				this.Closing -= new System.ComponentModel.CancelEventHandler(this.WGFStandartFormMain_Closing);
 				Application.Exit();
 			}
 
