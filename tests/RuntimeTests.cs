@@ -525,6 +525,29 @@ namespace Tests {
 			}
 		}
 
+		[Fact]
+		public void LookupDialogRunsItsScriptWithMaxRows() {
+			using(RUNTIME.BROWSE2.CBrowse b = new RUNTIME.BROWSE2.CBrowse()) {
+				b.DataSourceType = RUNTIME.BROWSE2.CBrowse.DataSourceTypeEnum.FromSQLScript;
+				b.DataSourceScript = "select id, name, qty from fruit";
+				b.SetAlias("name", "Fruit");
+				b.SetHiddenField("qty");
+				b.Show();
+				Application.DoEvents();
+				COMPONENT.CONTROLS.EVRETIAFlexGrid grid = RuntimeTests.Field<COMPONENT.CONTROLS.EVRETIAFlexGrid>(b, "fgBrowse");
+				EVRETIALabel count = RuntimeTests.Field<EVRETIALabel>(b, "lblRowCount");
+				Assert.Equal("Found : 3 record(s)", count.Text);
+				RuntimeTests.Field<C1.Win.C1Input.C1NumericEdit>(b, "txtNumRow").Value = 2;
+				RuntimeTests.Push(RuntimeTests.Field<ToolBar>(b, "tbrForm"), RuntimeTests.Field<ToolBarButton>(b, "btnRefresh"));
+				Assert.Equal("Found : 2 record(s)", count.Text);
+				Assert.Equal("Fruit", grid.Cols["name"].Caption);
+				Assert.False(grid.Cols["qty"].Visible);
+				grid.Select(grid.Rows.Fixed + 1, 0, true);
+				RuntimeTests.Field<Button>(b, "btnOK").PerformClick();
+				Assert.Equal("Apricot", b.TopSelection["name"]);
+			}
+		}
+
 		class Browse : WGFStandartFormBrowse {
 			public int News;
 			protected override bool LoadData() { return true; }

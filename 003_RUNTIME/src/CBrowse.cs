@@ -495,7 +495,10 @@ namespace RUNTIME.BROWSE2
             if(DataSourceType == DataSourceTypeEnum.FromDataTable)
                 panelMaxRow.Visible = false;
             else if(DataSourceType == DataSourceTypeEnum.FromSQLScript)
+            {
                 panelMaxRow.Visible = true;
+                _dataSource = RUNTIME.DATABASE.CConnection.ExecuteSelectTable(WrapSqlDataSource(_dataSourceScript));
+            }
 
             fgBrowse.DataSource = _dataSource;
             applyAlias();
