@@ -163,12 +163,13 @@ namespace Tests {
 			Assert.Equal("admin", ((StatusBarPanel)Dialogs.Field(main, "stbUser")).Text);
 			Assert.Equal(@"\\" + db.Server + @"\sec_shell", ((StatusBarPanel)Dialogs.Field(main, "stbConnectionInfo")).Text);
 			main.ConfirmOnExit = true;
-			Assert.Equal(string.Format(CMessages.MSG_MAIN_CLOSING, Application.ProductName), Dialogs.Message(main.Close, DialogResult.No));
+			string question = string.Format(CMessages.MSG_MAIN_CLOSING, Application.ProductName);
+			Assert.Equal(question, Dialogs.Message(main.Close, DialogResult.No));
 			Assert.True(main.Visible && IsOnline("admin"));
 			// Yes: the handler runs once (a second run, as Mono's Application.Exit would raise it, cancels here), logs out and closes
 			int runs = 0;
 			main.ApplicationExit += delegate(ref bool cancel) { cancel = ++runs > 1; };
-			Assert.Equal(string.Format(CMessages.MSG_MAIN_CLOSING, Application.ProductName), Dialogs.Message(main.Close, DialogResult.Yes));
+			Assert.Equal(question, Dialogs.Message(main.Close, DialogResult.Yes));
 			Assert.Equal(1, runs);
 			Assert.False(IsOnline("admin"));
 			Assert.True(main.IsDisposed);
