@@ -10,10 +10,8 @@
  *   [printer name]
  *   form name = width, height        (thousandths of a millimetre, as EnumForms reports them)
  *
- * EnumFormsA level 1 writes one FORM_INFO_1 of eight 32-bit values per form as a 32-bit process sees it:
- * Flags, pName, Size.cx, Size.cy, ImageableArea left, top, right, bottom. The caller holds pName in an int, so
- * it is a small handle (open printer, form) that lstrlenA and lstrcpyA here turn back into the name; it stays
- * valid until ClosePrinter.
+ * EnumFormsA level 1 writes one FORM_INFO_1 per form (Flags, pName, Size, ImageableArea, laid out for this
+ * process's pointer size), followed by the names that pName points at, all inside the caller's buffer.
  */
 #include <ctype.h>
 #include <errno.h>
@@ -27,8 +25,8 @@
 #define ERROR_INVALID_LEVEL 124
 #define ERROR_INVALID_HANDLE 6
 #define ERROR_INVALID_PRINTER_NAME 1801
-#define FORM_INFO_1_SIZE 32
 
+typedef struct { uint32_t Flags; char *pName; int32_t cx, cy, left, top, right, bottom; } FORM_INFO_1;
 struct form { char *name; int cx, cy; };
 struct printer { int open, count; struct form *forms; };
 
@@ -78,14 +76,6 @@ static struct printer *printer_of(intptr_t h)
 	return &printers[h - 1];
 }
 
-/* Name handle: open printer slot in the high 16 bits, form number from 1 in the low 16 bits. */
-static const char *name_of(int h)
-{
-	struct printer *p = printer_of((h >> 16) & 0x7fff);
-	int i = (h & 0xffff) - 1;
-	return p != NULL && i >= 0 && i < p->count ? p->forms[i].name : NULL;
-}
-
 static void release(struct printer *p)
 {
 	int i;
@@ -107,7 +97,6 @@ int OpenPrinterA(const char *pPrinterName, intptr_t *phPrinter, void *pDefault)
 	int slot;
 	for (slot = 0; slot < nprinters && printers[slot].open; slot++)
 		;
-	if (slot == 0x7fff) { errno = ERROR_INVALID_HANDLE; return 0; }
 	if (slot == nprinters) {
 		printers = realloc(printers, (nprinters + 1) * sizeof(struct printer));
 		memset(&printers[nprinters++], 0, sizeof(struct printer));
@@ -122,42 +111,38 @@ int OpenPrinterA(const char *pPrinterName, intptr_t *phPrinter, void *pDefault)
 	return 1;
 }
 
-int EnumFormsA(intptr_t hPrinter, int Level, int32_t *pForm, int cbBuf, int *pcbNeeded, int *pcReturned)
+int EnumFormsA(intptr_t hPrinter, int Level, void *pForm, int cbBuf, int *pcbNeeded, int *pcReturned)
 {
 	struct printer *p = printer_of(hPrinter);
+	FORM_INFO_1 *f = pForm;
+	char *name;
 	int i;
 
 	*pcReturned = 0;
 	if (p == NULL) { errno = ERROR_INVALID_HANDLE; return 0; }
 	if (Level != 1) { errno = ERROR_INVALID_LEVEL; return 0; }
-	*pcbNeeded = p->count * FORM_INFO_1_SIZE;
+	*pcbNeeded = p->count * (int)sizeof(FORM_INFO_1);
+	for (i = 0; i < p->count; i++) *pcbNeeded += (int)strlen(p->forms[i].name) + 1;
 	if (cbBuf < *pcbNeeded) { errno = ERROR_INSUFFICIENT_BUFFER; return 0; }
+	name = (char *)(f + p->count);
 	for (i = 0; i < p->count; i++) {
-		int32_t *f = pForm + 8 * i;
-		f[0] = 0;                                   /* FORM_USER */
-		f[1] = (int32_t)(hPrinter << 16 | (i + 1)); /* pName */
-		f[2] = p->forms[i].cx;
-		f[3] = p->forms[i].cy;
-		f[4] = 0;
-		f[5] = 0;
-		f[6] = p->forms[i].cx;
-		f[7] = p->forms[i].cy;
+		f[i].Flags = 0; /* FORM_USER */
+		f[i].pName = strcpy(name, p->forms[i].name);
+		name += strlen(name) + 1;
+		f[i].cx = f[i].right = p->forms[i].cx;
+		f[i].cy = f[i].bottom = p->forms[i].cy;
+		f[i].left = f[i].top = 0;
 	}
 	*pcReturned = p->count;
 	return 1;
 }
 
-int lstrlenA(int lpString)
+int lstrlenA(const char *lpString)
 {
-	const char *s = name_of(lpString);
-	return s != NULL ? (int)strlen(s) : 0;
+	return lpString != NULL ? (int)strlen(lpString) : 0;
 }
 
-/* Real lstrcpyA returns lpString1; here nonzero on success, 0 for an unknown handle. */
-int lstrcpyA(char *lpString1, int lpString2)
+char *lstrcpyA(char *lpString1, const char *lpString2)
 {
-	const char *s = name_of(lpString2);
-	if (s == NULL) return 0;
-	strcpy(lpString1, s);
-	return 1;
+	return strcpy(lpString1, lpString2);
 }

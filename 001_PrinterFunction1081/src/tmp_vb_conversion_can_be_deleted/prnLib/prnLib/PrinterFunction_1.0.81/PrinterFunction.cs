@@ -16,18 +16,32 @@ namespace PrinterFunction
 		public static extern bool ClosePrinter(IntPtr hPrinter);
 
 		[DllImport("winspool.drv", EntryPoint = "EnumFormsA", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
-		public static extern bool EnumForms(IntPtr hPrinter, int Level, ref int pForm, int cbBuf, ref int pcbNeeded, ref int pcReturned);
+		public static extern bool EnumForms(IntPtr hPrinter, int Level, IntPtr pForm, int cbBuf, ref int pcbNeeded, ref int pcReturned);
 
 		[DllImport("kernel32.dll", EntryPoint = "lstrcpyA", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
-		public static extern int StrCpy([MarshalAs(UnmanagedType.VBByRefStr)] ref string lpString1, int lpString2);
+		public static extern int StrCpy([MarshalAs(UnmanagedType.VBByRefStr)] ref string lpString1, IntPtr lpString2);
 
 		[DllImport("kernel32.dll", EntryPoint = "lstrlenA", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
-		public static extern int StrLen(int lpString);
+		public static extern int StrLen(IntPtr lpString);
+
+		// FORM_INFO_1 as EnumForms writes it; pName takes the process's pointer size
+		[StructLayout(LayoutKind.Sequential)]
+		public struct FORM_INFO_1
+		{
+			public int Flags;
+			public IntPtr pName;
+			public int Width, Height, Left, Top, Right, Bottom;
+		}
+
+		private static FORM_INFO_1 Form(IntPtr Buffer, int i)
+		{
+			return (FORM_INFO_1)Marshal.PtrToStructure(IntPtr.Add(Buffer, i * Marshal.SizeOf(typeof(FORM_INFO_1))), typeof(FORM_INFO_1));
+		}
 
 		public static PrinterSettings.PaperSizeCollection GetPaperFormIDCollection(string PrinterName)
 		{
 			PaperSize[] Forms = default;
-			int[] Buffer = default;
+			IntPtr Buffer = default;
 			int pcbNeeded = default;
 			IntPtr hPrinter = default;
 			int pcReturned = 0;
@@ -40,25 +54,25 @@ namespace PrinterFunction
 
 			if (OpenPrinter(ref PrinterName, ref hPrinter, hDevMode))
 			{
-				Buffer = new int[2];
-				EnumForms(hPrinter, 1, ref Buffer[0], 0, ref pcbNeeded, ref pcReturned);
-				Buffer = new int[pcbNeeded + 1];
-				EnumForms(hPrinter, 1, ref Buffer[0], pcbNeeded, ref pcbNeeded, ref pcReturned);
+				EnumForms(hPrinter, 1, IntPtr.Zero, 0, ref pcbNeeded, ref pcReturned);
+				Buffer = Marshal.AllocHGlobal(pcbNeeded);
+				EnumForms(hPrinter, 1, Buffer, pcbNeeded, ref pcbNeeded, ref pcReturned);
 
 				Forms = new System.Drawing.Printing.PaperSize[pcReturned - 1 + 1];
 				for (i = 0; i <= pcReturned - 1; i++)
 				{
 					Forms[i] = new System.Drawing.Printing.PaperSize("", 0, 0);
-					Forms[i].PaperName = Strings.Space(StrLen(Buffer[8 * i + 1]));
+					Forms[i].PaperName = Strings.Space(StrLen(Form(Buffer, i).pName));
 					PaperNameString = Forms[i].PaperName;
-					StrCpy(ref PaperNameString, Buffer[8 * i + 1]); // Copy the first one to the string
+					StrCpy(ref PaperNameString, Form(Buffer, i).pName); // Copy the first one to the string
 					Forms[i].PaperName = PaperNameString;
 
-					Forms[i].Width = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 2] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
-					Forms[i].Height = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 3] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms[i].Width = (int)(Math.Round(PrinterUnitConvert.Convert(Form(Buffer, i).Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms[i].Height = (int)(Math.Round(PrinterUnitConvert.Convert(Form(Buffer, i).Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
 				}
 
 				ClosePrinter(hPrinter);
+				Marshal.FreeHGlobal(Buffer);
 				return new PrinterSettings.PaperSizeCollection(Forms);
 			}
 
@@ -67,7 +81,7 @@ namespace PrinterFunction
 
 		public static int GetPaperFormID(string PrinterName, string PaperName)
 		{
-			int[] Buffer = default;
+			IntPtr Buffer = default;
 			int pcbNeeded = default;
 			IntPtr hPrinter = default;
 			int pcReturned = 0;
@@ -80,27 +94,28 @@ namespace PrinterFunction
 
 			if (OpenPrinter(ref PrinterName, ref hPrinter, hDevMode))
 			{
-				Buffer = new int[2];
-				EnumForms(hPrinter, 1, ref Buffer[0], 0, ref pcbNeeded, ref pcReturned);
-				Buffer = new int[pcbNeeded + 1];
-				EnumForms(hPrinter, 1, ref Buffer[0], pcbNeeded, ref pcbNeeded, ref pcReturned);
+				EnumForms(hPrinter, 1, IntPtr.Zero, 0, ref pcbNeeded, ref pcReturned);
+				Buffer = Marshal.AllocHGlobal(pcbNeeded);
+				EnumForms(hPrinter, 1, Buffer, pcbNeeded, ref pcbNeeded, ref pcReturned);
 
 				for (i = 0; i <= pcReturned - 1; i++)
 				{
 					Forms = new System.Drawing.Printing.PaperSize("", 0, 0);
-					Forms.PaperName = Strings.Space(StrLen(Buffer[8 * i + 1]));
+					Forms.PaperName = Strings.Space(StrLen(Form(Buffer, i).pName));
 					PaperNameString = Forms.PaperName;
-					StrCpy(ref PaperNameString, Buffer[8 * i + 1]); // Copy the first one to the string
+					StrCpy(ref PaperNameString, Form(Buffer, i).pName); // Copy the first one to the string
 					Forms.PaperName = PaperNameString;
 
 					if (Operators.CompareString(Forms.PaperName, PaperName, false) == 0)
 					{
 						ClosePrinter(hPrinter);
+						Marshal.FreeHGlobal(Buffer);
 						return i + 1;
 					}
 				}
 
 				ClosePrinter(hPrinter);
+				Marshal.FreeHGlobal(Buffer);
 				return -1;
 			}
 
@@ -109,7 +124,7 @@ namespace PrinterFunction
 
 		public static string GetPaperName(string PrinterName, int FormID)
 		{
-			int[] Buffer = default;
+			IntPtr Buffer = default;
 			int pcbNeeded = default;
 			IntPtr hPrinter = default;
 			int pcReturned = 0;
@@ -122,29 +137,30 @@ namespace PrinterFunction
 
 			if (OpenPrinter(ref PrinterName, ref hPrinter, hDevMode))
 			{
-				Buffer = new int[2];
-				EnumForms(hPrinter, 1, ref Buffer[0], 0, ref pcbNeeded, ref pcReturned);
-				Buffer = new int[pcbNeeded + 1];
-				EnumForms(hPrinter, 1, ref Buffer[0], pcbNeeded, ref pcbNeeded, ref pcReturned);
+				EnumForms(hPrinter, 1, IntPtr.Zero, 0, ref pcbNeeded, ref pcReturned);
+				Buffer = Marshal.AllocHGlobal(pcbNeeded);
+				EnumForms(hPrinter, 1, Buffer, pcbNeeded, ref pcbNeeded, ref pcReturned);
 
 				for (i = 0; i <= pcReturned - 1; i++)
 				{
 					Forms = new System.Drawing.Printing.PaperSize("", 0, 0);
-					Forms.PaperName = Strings.Space(StrLen(Buffer[8 * i + 1]));
+					Forms.PaperName = Strings.Space(StrLen(Form(Buffer, i).pName));
 					PaperNameString = Forms.PaperName;
-					StrCpy(ref PaperNameString, Buffer[8 * i + 1]); // Copy the first one to the string
+					StrCpy(ref PaperNameString, Form(Buffer, i).pName); // Copy the first one to the string
 					Forms.PaperName = PaperNameString;
-					Forms.Width = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 2] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
-					Forms.Height = (int)(Math.Round(PrinterUnitConvert.Convert(Buffer[8 * i + 3] / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms.Width = (int)(Math.Round(PrinterUnitConvert.Convert(Form(Buffer, i).Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms.Height = (int)(Math.Round(PrinterUnitConvert.Convert(Form(Buffer, i).Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
 
 					if (i + 1 == FormID)
 					{
 						ClosePrinter(hPrinter);
+						Marshal.FreeHGlobal(Buffer);
 						return Forms.PaperName;
 					}
 				}
 
 				ClosePrinter(hPrinter);
+				Marshal.FreeHGlobal(Buffer);
 			}
 
 			return "Unknown Paper Size";
