@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Text.RegularExpressions;
 using RUNTIME;
 using RUNTIME.DATABASE;
 using RUNTIME.INHERITANCE;
@@ -129,6 +130,12 @@ INSERT INTO customer (name) VALUES ('Citra')
 			Assert.True(CConnection.ExecuteBatch(table.GetInsertSP(null), "GO"));
 			CConnection.ExecuteSP("usp_inscustomer", new SqlParameter("@name", "Fajar"), new SqlParameter("@joined", DBNull.Value), new SqlParameter("@credit", 5m));
 			Assert.Equal(new[] { "Fajar" }, Names(CConnection.ExecuteWithParameter("select name from customer where credit = 5").Tables[0], "name"));
+			// the table class, after Fields: its Save/Update pass the parameters the procedures declare; a byte array is cast
+			table.DatabaseName = "sales";
+			Assert.Equal(new[] { "@name", "@joined", "@credit" },
+				Regex.Matches(table.GetTableClass(), "SqlParameter\\(\"(@\\w+)\",_").Cast<Match>().Select(m => m.Groups[1].Value));
+			Assert.True(CConnection.ExecuteBatch("CREATE TABLE doc (doc_id int PRIMARY KEY, body image NULL)", "GO"));
+			Assert.Contains("Target.body = (Byte[])Data[\"body\"]", new CTable("doc") { DatabaseName = "sales" }.GetTableClass());
 		}
 
 		class CustomerTransaction : CBaseTransaction {

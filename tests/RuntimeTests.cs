@@ -261,6 +261,15 @@ namespace Tests {
 			Assert.Equal("(50)", f.SizeFormated);
 			f.DataTypeName = "int";
 			Assert.Equal("", f.SizeFormated);
+			// types that take no size, or max; a field with no formula set is no formula
+			f.DataTypeName = "varchar"; f.Length = -1;
+			Assert.Equal("(max)", f.SizeFormated);
+			RUNTIME.DATABASE.CProperty p = new RUNTIME.DATABASE.CProperty();
+			foreach(string type in new[] { "money", "float", "text" }) {
+				f.DataTypeName = p.DataTypeName = type;
+				Assert.Equal("", f.SizeFormated + p.SizeFormated);
+			}
+			Assert.False(f.Formula || p.Formula);
 		}
 
 		[Fact]

@@ -67,7 +67,7 @@ public class CField : RUNTIME.DATABASE.ICField
     }
 
     public bool Formula
-    { get { return _formulaFunction != ""; } }
+    { get { return !string.IsNullOrEmpty(_formulaFunction); } }
 
     public int Length
     {
@@ -140,19 +140,13 @@ public class CField : RUNTIME.DATABASE.ICField
             {
                 case "char":
                 case "nchar":
-                case "ntext":
                 case "nvarchar":
                 case "sysname":
-                case "text":
                 case "varchar":
-                    return string.Format("({0})", length);
+                    return string.Format("({0})", length == "-1" ? "max" : length);
 
                 case "decimal":
-                case "float":
-                case "money":
                 case "numeric":
-                case "real":
-                case "smallmoney":
                     return string.Format("({0},{1})", precision, scale);
 
                 default:

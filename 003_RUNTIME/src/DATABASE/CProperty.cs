@@ -48,7 +48,7 @@ namespace RUNTIME.DATABASE
             {
                 CProperty pro = (CProperty)value;
                 if (_tableField.ContainsKey(pro.Name))
-                    _tableField[propertyName] = pro;
+                    _tableField[pro.Name] = pro;
                 else
                     _tableField.Add(pro.Name, pro);
             }
@@ -176,7 +176,7 @@ namespace RUNTIME.DATABASE
         }
 
         public bool Formula
-        { get { return _formulaFunction != ""; } }
+        { get { return !string.IsNullOrEmpty(_formulaFunction); } }
 
         public int Length
         {
@@ -249,19 +249,13 @@ namespace RUNTIME.DATABASE
                 {
                     case "char":
                     case "nchar":
-                    case "ntext":
                     case "nvarchar":
                     case "sysname":
-                    case "text":
                     case "varchar":
-                        return string.Format("({0})", length);
+                        return string.Format("({0})", length == "-1" ? "max" : length);
 
                     case "decimal":
-                    case "float":
-                    case "money":
                     case "numeric":
-                    case "real":
-                    case "smallmoney":
                         return string.Format("({0},{1})", precision, scale);
 
                     default:

@@ -175,7 +175,7 @@ namespace RUNTIME.DATABASE
 		{
 			get
 			{
-				if (_fields==null || _fields.Length==0) GetFields(true);
+				if (_fields==null || _fields.Length==0 || _fields[0].Datatype==null) GetFields(true);
 				return _fields;
 			}
 			set
@@ -199,7 +199,7 @@ namespace RUNTIME.DATABASE
 		{
 			get
 			{
-				if (_properties==null || _properties.Length==0) GetProperties(true);
+				if (_properties==null || _properties.Length==0 || _properties[0].Datatype==null) GetProperties(true);
 				return _properties;
 			}
 			set
@@ -693,6 +693,8 @@ namespace RUNTIME.DATABASE
 			string assignToObjectEachStringFormat = "if (Data[{8}{3}{8}] is {2})\r\nTarget.{3} = (Data[{8}{3}{8}] + {8}{8}){7}";
 			string assignToObjectEachFormatWithOldValue = "if (Data[{8}{3}{8}] is {2})\r\nTarget.{3}{9} = {2}.Parse(Data[{8}{3}{8}] + {8}{8}){7}";
 			string assignToObjectEachStringFormatWithOldValue = "if (Data[{8}{3}{8}] is {2})\r\nTarget.{3}{9} = (Data[{8}{3}{8}] + {8}{8}){7}";
+			string assignToObjectEachArrayFormat = "if (Data[{8}{3}{8}] is {2})\r\nTarget.{3} = ({2})Data[{8}{3}{8}]{7}";
+			string assignToObjectEachArrayFormatWithOldValue = "if (Data[{8}{3}{8}] is {2})\r\nTarget.{3}{9} = ({2})Data[{8}{3}{8}]{7}";
 
 
 
@@ -749,10 +751,10 @@ namespace RUNTIME.DATABASE
 				localVariablesStringBuilder.AppendFormat(eachLocalVariablesFormat,format);
 				propertiesStringBuilder.AppendFormat(putGetPropertyFormat,format);
 
-				//NOT IDENTITY FOR INSERT, NOT FORMULA FOR INSERT, IF PROPERTY IS PRIMARY THEN FORMULA ADDED
-				if ((field.Identity || field.Formula) && field.Primary || !field.Identity && !field.Formula) sqlParametersSSBuilder.AppendFormat(sqlSPParametersFormat,format);
+				//NOT IDENTITY, NOT FORMULA: THE PARAMETERS THE INSERT AND UPDATE PROCEDURES DECLARE
+				if (!field.Identity && !field.Formula) sqlParametersSSBuilder.AppendFormat(sqlSPParametersFormat,format);
 
-				if (field.Datatype==typeof(string)) assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachStringFormat,format); else assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachFormat,format);
+				if (field.Datatype==typeof(string)) assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachStringFormat,format); else if (field.Datatype.IsArray) assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachArrayFormat,format); else assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachFormat,format);
 
 				if (field.Primary)
 				{
@@ -764,9 +766,8 @@ namespace RUNTIME.DATABASE
 
 					localVariablesStringBuilder.AppendFormat(eachLocalVariablesFormatWithOldValue,format);
 					propertiesStringBuilder.AppendFormat(putGetPropertyFormatWithOldValue,format);
-					sqlParametersSSBuilder.AppendFormat(sqlSPParametersFormatWithOldValue,format);
 					loadPrimaryParameterSSBuilder.AppendFormat(loadPrimaryParameterFormat,format);
-					if (field.Datatype==typeof(string)) assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachStringFormatWithOldValue,format); else assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachFormatWithOldValue,format);
+					if (field.Datatype==typeof(string)) assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachStringFormatWithOldValue,format); else if (field.Datatype.IsArray) assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachArrayFormatWithOldValue,format); else assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachFormatWithOldValue,format);
 				}
 			}
 
