@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
 using RUNTIME;
 using RUNTIME.DATABASE;
 using RUNTIME.INHERITANCE;
@@ -68,6 +69,10 @@ INSERT INTO customer (name) VALUES ('Citra')
 			DataTable t = CConnection.ExecuteSelectTable("select top 2 * from (select * from customer)[main]");
 			Assert.Equal(new[] { "Ani", "Budi" }, Names(t, "name"));
 			Assert.Equal(typeof(DateTime), t.Columns["joined"].DataType);
+			// a COdbcConnection given its DSN connects on its first query
+			COdbcConnection odbc = new COdbcConnection(db.Dsn("sales"));
+			Assert.Equal(3, COdbcConnection.SelectScalar(odbc, "select count(*) from customer"));
+			Assert.Equal(3, COdbcConnection.Select2Table(new COdbcConnection(db.Dsn("sales")), "select * from customer").Rows.Count);
 		}
 
 		[Fact]
@@ -89,6 +94,11 @@ INSERT INTO customer (name) VALUES ('Citra')
 			UseSales();
 			DataTable t = CConnection.ExecuteSPTable("usp_customer_since", new SqlParameter("@since", new DateTime(2007, 1, 1)));
 			Assert.Equal(new[] { "Ani", "Budi" }, Names(t, "name"));
+			// parameters held by another command's collection
+			SqlCommand holder = new SqlCommand();
+			holder.Parameters.AddWithValue("@since", new DateTime(2008, 1, 1));
+			Assert.Equal(new[] { "Budi" }, Names(CConnection.ExecuteSPTable("usp_customer_since", holder.Parameters), "name"));
+			Assert.Equal(new[] { "Budi" }, Names(CConnection.ExecuteWithParameter("select name from customer where joined >= @since", holder.Parameters).Tables[0], "name"));
 		}
 
 		[Fact]
@@ -102,6 +112,18 @@ INSERT INTO customer (name) VALUES ('Citra')
 			CConnection.ExecuteBatch("insert into customer (name) values ('Eka')", "GO");
 			CConnection.CloseTrans(false);
 			Assert.Equal(3, CConnection.ExecuteSelectTable("select * from customer").Rows.Count);
+			// a save that throws is rolled back; a commit on a lost connection says so and ends the transaction
+			using(RuntimeTests.FR f = new RuntimeTests.FR()) {
+				f.SaveData += delegate { CConnection.ExecuteBatch("insert into customer (name) values ('Fitri')", "GO"); throw new InvalidOperationException("save failed"); };
+				f.Show();
+				RuntimeTests.Answer(DialogResult.OK, delegate { f.Press(RuntimeTests.Field<ToolBarButton>(f, "toolBarButtonSaveClose")); });
+			}
+			Assert.Equal(3, CConnection.ExecuteWithParameter("select * from customer").Tables[0].Rows.Count);
+			CConnection.BeginTrans();
+			CConnection.SQLConnection.Close();
+			RuntimeTests.Answer(DialogResult.OK, delegate { Assert.False(CConnection.CloseTrans(true)); });
+			UseSales();
+			Assert.Equal(3, CConnection.ExecuteWithParameter("select * from customer").Tables[0].Rows.Count);
 		}
 
 		[Fact]

@@ -353,7 +353,7 @@ namespace Tests {
 			}
 		}
 
-		class FR : WGFStandartFormRecreate {
+		internal class FR : WGFStandartFormRecreate {
 			public void Press(ToolBarButton b) { Push(toolBarForm, b); }
 		}
 

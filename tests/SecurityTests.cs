@@ -127,6 +127,20 @@ namespace Tests {
 			Assert.True(IsOnline("admin"));
 		}
 
+		// R1: a login given to Connect2Server or Connect2Database is used over the saved one
+		[Fact]
+		public void GivenLoginIsUsedOverTheSavedOne() {
+			UseUsersDatabase("sec_given");
+			CConnection.Password = "wrong";
+			Assert.True(CConnection.SaveServerInformations());
+			bool server = false, database = false;
+			RuntimeTests.Answer(DialogResult.Cancel, delegate {
+				server = CConnection.Connect2Server(false, db.Server, db.User, db.Password);
+				database = CConnection.Connect2Database(db.Server, db.User, db.Password, "sec_given");
+			});
+			Assert.True(server && database);
+		}
+
 		[Fact]
 		public void OnlineUserIsWarnedAndLetInUnknownUserRefusedLogOutMarksOffline() {
 			UseUsersDatabase("sec_login");

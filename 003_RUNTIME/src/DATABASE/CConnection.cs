@@ -176,6 +176,7 @@ namespace RUNTIME.DATABASE
 					}
 				}
 			}
+			f.Dispose();
 			return lResult;
 		}//ShowServerInformations
 
@@ -354,6 +355,7 @@ namespace RUNTIME.DATABASE
 							}
 						}
 				}
+				f.Dispose();
 				return lResult;
 			}
 			else
@@ -516,7 +518,7 @@ namespace RUNTIME.DATABASE
 				else
 					return true;
 			else
-				return Connect2Server();
+				return Connect2Server(ServerName, UserName, Password);
 		}//Connect2Server
 
 		/// <summary>
@@ -548,7 +550,7 @@ namespace RUNTIME.DATABASE
 			if (_databaseName == "" || _databaseName != Database)
 				_databaseName	= Database;
 
-			if (!Connect2Server(true)) return false;
+			if (!Connect2Server(true, _serverName, _userName, _password)) return false;
 			if (!UseDatabase(DatabaseName)) 
 				return ShowDatabaseInformations(true) != DialogResult.Cancel;
 			else
@@ -599,7 +601,8 @@ namespace RUNTIME.DATABASE
 		/// Booking atau Rollback transaksi.
 		/// </summary>
 		/// <param name="isSuccess">True = Booking, False = Rollback</param>
-		public static void CloseTrans(bool isSuccess)
+		/// <returns>False apabila booking atau rollback gagal.</returns>
+		public static bool CloseTrans(bool isSuccess)
 		{
 			try
 			{
@@ -609,10 +612,13 @@ namespace RUNTIME.DATABASE
 					else			_dbTransaction.Rollback();
 					_dbTransaction	= null;
 				}
+				return true;
 			}
 			catch(Exception e)
 			{
+				_dbTransaction	= null;
 				CRuntime.MsgError(e);
+				return false;
 			}
 		}//CloseTrans
 
@@ -681,7 +687,7 @@ namespace RUNTIME.DATABASE
 
 				// Tambahkan Parameters yang dikehendakki
 				foreach(SqlParameter p in parameterCollection)
-					lSQLCommand.Parameters.Add(p);
+					lSQLCommand.Parameters.Add((SqlParameter)((ICloneable)p).Clone());
 
 				// Menentukan Data Adapter
 				lSQLDataAdapter	= new SqlDataAdapter(lSQLCommand);
@@ -828,7 +834,7 @@ namespace RUNTIME.DATABASE
 				// Tambahkan Parameters yang dikehendakki (kalau ada)
 				if(parameterCollection != null)
 					foreach(SqlParameter p in parameterCollection)
-						lSQLCommand.Parameters.Add(p);
+						lSQLCommand.Parameters.Add((SqlParameter)((ICloneable)p).Clone());
 
 				// Menentukan Data Adapter
 				lSQLDataAdapter	= new SqlDataAdapter(lSQLCommand);
@@ -1454,7 +1460,7 @@ namespace RUNTIME.DATABASE
 				_sqlConnection.BeginTrans();
 		}//BeginTransaction
 
-		public static void CloseTransaction(bool isSuccess)
+		public static bool CloseTransaction(bool isSuccess)
 		{
 			try
 			{
@@ -1468,10 +1474,12 @@ namespace RUNTIME.DATABASE
 					if (isSuccess) _sqlConnection.CommitTrans();
 					else _sqlConnection.Rollback();
 				}
+				return true;
 			}
 			catch(Exception e)
 			{
 				CRuntime.MsgError(e);
+				return false;
 			}
 		}//CloseTransaction
 
@@ -1498,7 +1506,8 @@ namespace RUNTIME.DATABASE
 		{
 			try
 			{
-				return ExecuteSelect(SQL).Tables;
+				DataSet lDataSet = ExecuteSelect(SQL);
+				return lDataSet == null ? null : lDataSet.Tables;
 			}
 			catch(SqlException e)
 			{

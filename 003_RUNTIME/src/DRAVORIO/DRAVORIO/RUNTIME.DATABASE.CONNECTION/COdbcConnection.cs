@@ -51,6 +51,7 @@ namespace RUNTIME.DATABASE
                     if (_conn.State != ConnectionState.Closed)
                         _conn.Close();
                     _conn = null;
+                    _trans = null;
                 }
 
                 _conn = new OdbcConnection();
@@ -98,22 +99,24 @@ namespace RUNTIME.DATABASE
 
         public void CheckConnection()
         {
-            if (_conn.State == ConnectionState.Closed)
-                Connect();
+            if ((_conn == null || _conn.State == ConnectionState.Closed) && !Connect())
+                throw new InvalidOperationException("Cannot connect to DSN " + _dsnName);
         }
 
         #region ---- Execute Reader  -----
         public static int Execute(COdbcConnection conn, CommandType cmdType, string sql, params OdbcParameter[] parameters)
         {
             conn.CheckConnection();
-            OdbcCommand cmd = new OdbcCommand(sql, conn.Connection, conn.ActiveTransaction);
-            cmd.CommandType = cmdType;
-            if (parameters != null)
+            using (OdbcCommand cmd = new OdbcCommand(sql, conn.Connection, conn.ActiveTransaction))
             {
-                foreach (OdbcParameter parameter in parameters)
-                    cmd.Parameters.Add(parameter);
+                cmd.CommandType = cmdType;
+                if (parameters != null)
+                {
+                    foreach (OdbcParameter parameter in parameters)
+                        cmd.Parameters.Add(parameter);
+                }
+                return cmd.ExecuteNonQuery();
             }
-            return cmd.ExecuteNonQuery();
         }
         public static int Execute(COdbcConnection conn, string sql, params OdbcParameter[] parameters)
         { return Execute(conn,CommandType.Text, sql, parameters); }
@@ -127,14 +130,16 @@ namespace RUNTIME.DATABASE
         public static object SelectScalar(COdbcConnection conn, CommandType cmdType, string sql, params OdbcParameter[] parameters)
         {
             conn.CheckConnection();
-            OdbcCommand cmd = new OdbcCommand(sql, conn.Connection,conn.ActiveTransaction);
-            cmd.CommandType = cmdType;
-            if (parameters != null)
+            using (OdbcCommand cmd = new OdbcCommand(sql, conn.Connection,conn.ActiveTransaction))
             {
-                foreach (OdbcParameter parameter in parameters)
-                    cmd.Parameters.Add(parameter);
+                cmd.CommandType = cmdType;
+                if (parameters != null)
+                {
+                    foreach (OdbcParameter parameter in parameters)
+                        cmd.Parameters.Add(parameter);
+                }
+                return cmd.ExecuteScalar();
             }
-            return cmd.ExecuteScalar();
         }
         public static object SelectScalar(COdbcConnection conn, string sql, params OdbcParameter[] parameters)
         { return SelectScalar(conn, CommandType.Text, sql, parameters); }
@@ -145,17 +150,20 @@ namespace RUNTIME.DATABASE
 
         public static DataSet Select2DataSet(COdbcConnection conn, CommandType cmdType, string sql, params OdbcParameter[] parameters)
         {
-            OdbcCommand cmd = new OdbcCommand(sql, conn.Connection,conn.ActiveTransaction);
-            cmd.CommandType = cmdType;
-            if (parameters != null)
+            conn.CheckConnection();
+            using (OdbcCommand cmd = new OdbcCommand(sql, conn.Connection,conn.ActiveTransaction))
+            using (OdbcDataAdapter da = new OdbcDataAdapter(cmd))
             {
-                foreach (OdbcParameter parameter in parameters)
-                    cmd.Parameters.Add(parameter);
+                cmd.CommandType = cmdType;
+                if (parameters != null)
+                {
+                    foreach (OdbcParameter parameter in parameters)
+                        cmd.Parameters.Add(parameter);
+                }
+                DataSet ds = new DataSet();
+                da.Fill(ds);
+                return ds;
             }
-            OdbcDataAdapter da = new OdbcDataAdapter(cmd);
-            DataSet ds = new DataSet();
-            da.Fill(ds);
-            return ds;
         }
         public static DataSet Select2DataSet(COdbcConnection conn, string sql, params OdbcParameter[] parameters)
         { return Select2DataSet(conn, CommandType.Text, sql, parameters); }

@@ -298,8 +298,9 @@ namespace RUNTIME.INHERITANCE
                         if (withNoErr && SaveData != null)
                         {
                             CConnection.BeginTrans();
-                            withNoErr = (Boolean)SaveData();
-                            CConnection.CloseTrans(withNoErr);
+                            try { withNoErr = (Boolean)SaveData(); }
+                            catch { CConnection.CloseTrans(false); throw; }
+                            withNoErr = CConnection.CloseTrans(withNoErr) && withNoErr;
                             if (withNoErr)
                             {
                                 if (AfterSaveData != null)
@@ -316,8 +317,9 @@ namespace RUNTIME.INHERITANCE
                         if (withNoErr && SaveData != null)
                         {
                             CConnection.BeginTrans();
-                            withNoErr = (Boolean)SaveData();
-                            CConnection.CloseTrans(withNoErr);
+                            try { withNoErr = (Boolean)SaveData(); }
+                            catch { CConnection.CloseTrans(false); throw; }
+                            withNoErr = CConnection.CloseTrans(withNoErr) && withNoErr;
                             if (withNoErr)
                             {
                                 if (AfterSaveData != null)
