@@ -559,9 +559,15 @@ namespace Tests {
 
 		class Browse : WGFStandartFormBrowse {
 			public int News;
-			protected override bool LoadData() { return true; }
+			public Thread LoadThread;
+			protected override bool LoadData() { LoadThread = Thread.CurrentThread; return true; }
 			protected override void NewData() { News++; }
 			public COMPONENT.CONTROLS.EVRETIAFlexGrid Grid { get { return FlexGridBrowse; } }
+		}
+
+		// the loading thread runs the query; the grid is filled on the form's own thread
+		static void Loaded(Browse f) {
+			for(int i = 0; i < 200 && RuntimeTests.Field<System.Windows.Forms.Timer>(f, "timerCheckingThread").Enabled; i++) { Application.DoEvents(); Thread.Sleep(50); }
 		}
 
 		[Fact]
@@ -571,14 +577,25 @@ namespace Tests {
 				f.Browser = browser;
 				RuntimeTests.Field<ComboBox>(f, "cmbMaxRow").Text = "2";
 				f.Show();
+				// the loader waiting (here for the form's thread) is still loading
 				Thread loader = RuntimeTests.Field<Thread>(f, "_thread");
-				Assert.True(loader.Join(10000));
-				for(int i = 0; i < 20 && RuntimeTests.Field<System.Windows.Forms.Timer>(f, "timerCheckingThread").Enabled; i++) { Application.DoEvents(); Thread.Sleep(50); }
+				for(int i = 0; i < 200 && (loader.ThreadState & ThreadState.WaitSleepJoin) == 0; i++) Thread.Sleep(50);
+				typeof(WGFStandartFormBrowse).GetMethod("timerCheckingThread_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { null, EventArgs.Empty });
+				Assert.Equal("Proses...", RuntimeTests.Field<StatusBar>(f, "statusBarBrowse").Text);
+				Loaded(f);
+				Assert.False(loader.IsAlive);
+				Assert.Same(Thread.CurrentThread, f.LoadThread);
 				Assert.Equal("2", browser.MaxRow);
 				Assert.Equal(2, f.Grid.Rows.Count - f.Grid.Rows.Fixed);
 				Assert.Equal("Data yang ditampilkan sebanyak : 2 baris.", RuntimeTests.Field<StatusBar>(f, "statusBarBrowse").Text);
 				RuntimeTests.Push(RuntimeTests.Field<ToolBar>(f, "toolBarBrowse"), RuntimeTests.Field<ToolBarButton>(f, "toolBarNew"));
 				Assert.Equal(1, f.News);
+			}
+			// a failing query is told, and the form stays
+			using(Browse f = new Browse()) {
+				f.Browser = new RUNTIME.BROWSE.CBrowse("select name from nosuchtable");
+				Assert.NotNull(Dialogs.Message(() => { f.Show(); Loaded(f); Application.DoEvents(); }));
+				Assert.True(f.Visible && !RuntimeTests.Field<System.Windows.Forms.Timer>(f, "timerCheckingThread").Enabled);
 			}
 		}
 	}

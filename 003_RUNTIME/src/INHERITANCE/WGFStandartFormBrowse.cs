@@ -439,8 +439,7 @@ namespace RUNTIME.INHERITANCE
 			if(_thread != null)
 			{
 				FlexGridBrowse.Refresh();
-				bool vBoolState = _thread.ThreadState == ThreadState.Running ||
-					_thread.ThreadState == ThreadState.Background;
+				bool vBoolState = _thread.IsAlive;
 				toolBarAdvancedSearch.Enabled = !vBoolState;
 				toolBarRefresh.Enabled = !vBoolState;
                 toolBarEdit.Enabled   = !vBoolState;
@@ -643,30 +642,43 @@ namespace RUNTIME.INHERITANCE
 		/// </summary>
         private void LoadDataInternal()
         {
-            System.Data.DataSet vDataSet = CConnection.ExecuteSelect(_browse.BrowseScriptEncapsulated);
-            System.Data.DataTable vDataTable = vDataSet.Tables[0];
+            try
+            {
+                System.Data.DataSet vDataSet = CConnection.ExecuteSelect(_browse.BrowseScriptEncapsulated);
+                System.Data.DataTable vDataTable = vDataSet.Tables[0];
 
-
-            if (vDataTable != null)
-                FlexGridBrowse.DataSource = vDataTable;
-
-            FlexGridBrowse.BeginInit();
-            this.FlexGridBrowse.SuspendLayout();
-            if (!LoadData())
-                if (FlexGridBrowse.Rows.Count != FlexGridBrowse.Rows.Fixed)
+                // grid dan status bar hanya diubah di thread UI
+                this.Invoke((MethodInvoker)delegate
                 {
-                    int vIntT1 = FlexGridBrowse.Rows.Fixed,
-                        vIntL1 = 0,
-                        vIntB1 = FlexGridBrowse.Rows.Count - 1,
-                        vIntR1 = FlexGridBrowse.Cols.Count - 1;
+                    if (vDataTable != null)
+                        FlexGridBrowse.DataSource = vDataTable;
 
-                    FlexGridBrowse.Clear(C1.Win.C1FlexGrid.ClearFlags.All, vIntT1, vIntL1, vIntB1, vIntR1);
-                    FlexGridBrowse.Rows.Count = FlexGridBrowse.Rows.Fixed;
-                }
-            this.FlexGridBrowse.ResumeLayout(true);
-            FlexGridBrowse.EndInit();
-            FlexGridBrowse.Refresh();
-            ShowBrowseStatus();
+                    FlexGridBrowse.BeginInit();
+                    this.FlexGridBrowse.SuspendLayout();
+                    if (!LoadData())
+                        if (FlexGridBrowse.Rows.Count != FlexGridBrowse.Rows.Fixed)
+                        {
+                            int vIntT1 = FlexGridBrowse.Rows.Fixed,
+                                vIntL1 = 0,
+                                vIntB1 = FlexGridBrowse.Rows.Count - 1,
+                                vIntR1 = FlexGridBrowse.Cols.Count - 1;
+
+                            FlexGridBrowse.Clear(C1.Win.C1FlexGrid.ClearFlags.All, vIntT1, vIntL1, vIntB1, vIntR1);
+                            FlexGridBrowse.Rows.Count = FlexGridBrowse.Rows.Fixed;
+                        }
+                    this.FlexGridBrowse.ResumeLayout(true);
+                    FlexGridBrowse.EndInit();
+                    FlexGridBrowse.Refresh();
+                    ShowBrowseStatus();
+                });
+            }
+            catch (ThreadAbortException)
+            {
+            }
+            catch (Exception e)
+            {
+                this.BeginInvoke((MethodInvoker)delegate { CRuntime.MsgError(e); });
+            }
         }
         
 
