@@ -379,6 +379,7 @@ namespace Tests {
 
 		class FT : WGFStandartFormTransactionI {
 			public void Press(ToolBarButton b) { Push(toolBarForm, b); }
+			public void Key(Keys k) { OnKeyDown(new KeyEventArgs(k)); }
 		}
 
 		[Fact]
@@ -389,6 +390,7 @@ namespace Tests {
 				f.ValidateInput += delegate { log += "v"; return true; };
 				f.AssignToBO += delegate { log += "a"; return true; };
 				f.SaveData += delegate { log += "s"; return saved; };
+				f.UpdateData += delegate { log += "u"; return true; };
 				f.ClearControl += delegate { log += "c"; };
 				f.Show();
 				ToolBarButton save = Field<ToolBarButton>(f, "toolBarButtonSave");
@@ -397,11 +399,12 @@ namespace Tests {
 				saved = true;
 				Answer(DialogResult.No, delegate { f.Press(save); });
 				Assert.Equal(enmFormDetailMode.WGEEdit, f.TransactionState);
+				Answer(DialogResult.OK, delegate { f.Key(Keys.Control | Keys.S); });
 				f.Press(Field<ToolBarButton>(f, "toolBarButtonNew"));
 				Assert.Equal(enmFormDetailMode.WGENew, f.TransactionState);
 				Answer(DialogResult.Yes, delegate { f.Press(save); });
 				Assert.Equal(enmFormDetailMode.WGENew, f.TransactionState);
-				Assert.Equal("vasvascvasc", log);
+				Assert.Equal("vasvasvaucvasc", log);
 			}
 		}
 
@@ -446,11 +449,20 @@ namespace Tests {
 			IPEndPoint bound = null;
 			string got = null;
 			ManualResetEvent received = new ManualResetEvent(false);
-			server.Listening(64, port, delegate(IPEndPoint ep) { bound = ep; }, delegate(byte[] data) { got = Encoding.ASCII.GetString(data).TrimEnd('\0'); received.Set(); });
+			CUDP.OnReceivedEventHandler handler = delegate(byte[] data) { got = Encoding.ASCII.GetString(data); received.Set(); };
+			server.Listening(64, port, delegate(IPEndPoint ep) { bound = ep; }, handler);
 			Assert.Equal(port, bound.Port);
 			new CUDP().SendCommand(bound.Address.ToString(), port, "HELLO");
 			Assert.True(received.WaitOne(5000));
 			Assert.Equal("HELLO", got);
+			// stopped, the port is free to listen on again
+			server.StopListening();
+			received.Reset();
+			server.Listening(64, port, null, handler);
+			new CUDP().SendCommand(bound.Address.ToString(), port, "AGAIN");
+			Assert.True(received.WaitOne(5000));
+			Assert.Equal("AGAIN", got);
+			server.StopListening();
 		}
 
 		[Fact]
@@ -468,9 +480,14 @@ namespace Tests {
 				t.Start();
 				string got = null;
 				ManualResetEvent received = new ManualResetEvent(false);
-				new CUDP().BroadcastMessage(port, delegate(byte[] data) { got = Encoding.ASCII.GetString(data); received.Set(); }, "PING");
+				CUDP udp = new CUDP();
+				udp.BroadcastMessage(port, delegate(byte[] data) { got = Encoding.ASCII.GetString(data); received.Set(); }, "PING");
 				Assert.True(received.WaitOne(5000));
 				Assert.Equal("PONG PING", got);
+				// stopping ends the reply thread
+				Thread replies = Field<Thread>(udp, "_broadcastThread");
+				udp.StopListening();
+				Assert.True(replies.Join(5000));
 			}
 		}
 

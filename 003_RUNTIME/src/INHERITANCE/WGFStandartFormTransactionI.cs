@@ -344,7 +344,7 @@ namespace RUNTIME.INHERITANCE
           else if (e.Control && this.TransactionState == enmFormDetailMode.WGEEdit && CRuntime.IsValidControl(toolBarButtonUpdate))
           {
             e.Handled = true;
-            CRuntime.MsgInfo("Update");
+            this.UpdateProc();
           }
           break;
       }

@@ -99,10 +99,11 @@ namespace RUNTIME.Network
         /// <param name="command"></param>
         public void SendCommand(string serverIP, Int32 serverPort, params byte[] command)
         {
-            UdpClient xUdpSender = new UdpClient();
-            xUdpSender.Connect(serverIP, serverPort);
-            xUdpSender.Send(command, command.Length);
-            xUdpSender.Close();
+            using (UdpClient xUdpSender = new UdpClient())
+            {
+                xUdpSender.Connect(serverIP, serverPort);
+                xUdpSender.Send(command, command.Length);
+            }
         }
 
         /// <summary>
@@ -129,8 +130,7 @@ namespace RUNTIME.Network
         /// <param name="command"></param>
         public void BroadcastMessage(Int32 broadCastPort, OnReceivedEventHandler receivedEvent, params byte[] command)
         {
-          CUDP xUdp = new CUDP();
-          xUdp.BroadcastMessageIntenal(broadCastPort, receivedEvent, command);
+          this.BroadcastMessageIntenal(broadCastPort, receivedEvent, command);
         }
 
         /// <summary>
@@ -142,8 +142,7 @@ namespace RUNTIME.Network
         public void BroadcastMessage(Int32 broadCastPort, OnReceivedEventHandler receivedEvent, string command)
         {
           Byte[] xBytes = Encoding.ASCII.GetBytes(command);
-          CUDP xUdp = new CUDP();
-          xUdp.BroadcastMessageIntenal(broadCastPort, receivedEvent, xBytes);
+          this.BroadcastMessageIntenal(broadCastPort, receivedEvent, xBytes);
         }
 
 		private void BroadcastMessageIntenal(Int32 broadCastPort, OnReceivedEventHandler receivedEvent, params byte[] command)
@@ -174,11 +173,21 @@ namespace RUNTIME.Network
 		private void BroadcastReceiving()
 		{
 			Byte[] xBytes;
+			UdpClient xClient = _udpClient;
 			lock (this)
 			{
 				while (true)
 				{
-					xBytes = _udpClient.Receive(ref _endPointBroadcastReceiver);
+					try
+					{
+						xBytes = xClient.Receive(ref _endPointBroadcastReceiver);
+					}
+					catch (Exception)
+					{
+						// ditutup oleh StopListening
+						if (xClient != _udpClient) return;
+						throw;
+					}
 					if (OnReceived != null) OnReceived(xBytes);
 				}
 			}
@@ -222,7 +231,14 @@ namespace RUNTIME.Network
 			if (_udpServer != null)
 			{
 				this.ResetBuffer();
+				_udpServer.Close();
 				_udpServer = null;
+			}
+			if (_udpClient != null)
+			{
+				_udpClient.Close();
+				_udpClient = null;
+				_broadcastThread = null;
 			}
 		}
 
@@ -245,7 +261,7 @@ namespace RUNTIME.Network
 					0, _buffData.Length,
 					SocketFlags.None,
 					new AsyncCallback(ReceivingData),
-					null);
+					_udpServer);
 		}
 
 		/// <summary>
@@ -254,10 +270,24 @@ namespace RUNTIME.Network
 		/// <param name="ar"></param>
 		private void ReceivingData(IAsyncResult ar)
 		{
-			if (OnReceived != null) OnReceived(_buffData);
-			_udpServer.EndReceive(_receivedSyncResult);
+			Socket xServer = (Socket)ar.AsyncState;
+			Int32 xLength;
+			try
+			{
+				xLength = xServer.EndReceive(ar);
+			}
+			catch (Exception)
+			{
+				// ditutup oleh StopListening
+				if (xServer != _udpServer) return;
+				throw;
+			}
+			if (xServer != _udpServer) return;
+			Byte[] xData = new Byte[xLength];
+			Array.Copy(_buffData, xData, xLength);
 			this.ResetBuffer();
 			this.WaitForData();
+			if (OnReceived != null) OnReceived(xData);
 		}
 		#endregion
 		#endregion
