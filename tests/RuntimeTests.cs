@@ -116,7 +116,9 @@ namespace Tests {
 					delegate { first.Focus(); },
 					delegate { first.Key(Keys.Enter); },
 					delegate { Assert.True(multi.Focused); multi.Key(Keys.Enter); },
-					delegate { Assert.True(multi.Focused); });
+					delegate { Assert.True(multi.Focused); },
+					// the caret goes to the end of the line asked for
+					delegate { multi.Text = "ab\r\ncd\r\nef"; multi.SelectionLine = 1; Assert.Equal(6, multi.SelectionStart); });
 			}
 		}
 	
@@ -192,10 +194,12 @@ namespace Tests {
 			b.ConditionAdditional = "qty > 0";
 			Assert.Equal("SELECT TOP 50 * FROM (select * from item) [main] WHERE (qty > 0)", b.BrowseScriptComplete);
 			b.ConditionFixed = "active = 1";
-			b.SortBy = "name";
+			b.SortBy = "name, qty DESC";
 			b.MaxRow = "ten";
 			Assert.Equal("*", b.MaxRow);
-			Assert.Equal("SELECT * FROM (select * from item) [main] WHERE (active = 1) AND (qty > 0) ORDER BY (name)", b.BrowseScriptComplete);
+			Assert.Equal("SELECT * FROM (select * from item) [main] WHERE (active = 1) AND (qty > 0) ORDER BY name, qty DESC", b.BrowseScriptComplete);
+			b.AddKey("code", true);
+			Assert.Equal("code", b.PrimaryKey);
 		}
 
 		[Fact]

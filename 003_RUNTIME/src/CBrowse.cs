@@ -414,6 +414,7 @@ namespace RUNTIME.BROWSE2
             }
             catch(Exception ex)
             {
+                DialogResult = System.Windows.Forms.DialogResult.None;
                 CRuntime.MsgError(ex);
             }
         }
@@ -425,8 +426,8 @@ namespace RUNTIME.BROWSE2
                 if(e.Button == btnRefresh)
                 {
                     CRuntime.BusyCursor();
-                    loadData();
-                    CRuntime.BusyCursorStop();
+                    try { loadData(); }
+                    finally { CRuntime.BusyCursorStop(); }
                 }
             }
             catch(Exception ex)
@@ -503,7 +504,7 @@ namespace RUNTIME.BROWSE2
             fgBrowse.DataSource = _dataSource;
             applyAlias();
             applyHiddenFields();
-            bool dataEnabled = (fgBrowse.DataSource != null);
+            bool dataEnabled = (fgBrowse.DataSource != null && fgBrowse.Rows.Count > fgBrowse.Rows.Fixed);
 
             //check if had data in grid
             if(dataEnabled)
@@ -525,7 +526,7 @@ namespace RUNTIME.BROWSE2
         private void formControl(bool dataEnabled)
         {
           //total record found in flexgrid
-          lblRowCount.Text = dataEnabled ? string.Format("Found : {0:#,###} record(s)", (fgBrowse.Rows.Count - 1)) : "";
+          lblRowCount.Text = dataEnabled ? string.Format("Found : {0:#,##0} record(s)", (fgBrowse.Rows.Count - 1)) : "";
 
           //label empty
           lblEmpty.Visible = !dataEnabled;

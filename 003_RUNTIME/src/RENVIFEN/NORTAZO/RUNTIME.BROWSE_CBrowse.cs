@@ -58,7 +58,7 @@ namespace RUNTIME.BROWSE
                 else y += _ConditionAdditional != "" ? " WHERE (" + _ConditionAdditional + ")" : "";
 
                 string z = "";
-                z += _SortBy != "" ? " ORDER BY (" + _SortBy + ")" : "";
+                z += _SortBy != "" ? " ORDER BY " + _SortBy : "";
 
                 return (x + y + z).Trim();
             }
@@ -123,7 +123,9 @@ namespace RUNTIME.BROWSE
 
         public virtual void AddKey(string key, bool primary)
         {
-            if (!_Keys.Contains(key)) _Keys.Add(key);
+            if (primary) _Keys.Remove(key);
+            if (primary) _Keys.Insert(0, key);
+            else if (!_Keys.Contains(key)) _Keys.Add(key);
         }
 
         public virtual void AddKey(params string[] keys)

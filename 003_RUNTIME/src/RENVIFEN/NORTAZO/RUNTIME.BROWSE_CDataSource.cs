@@ -52,10 +52,13 @@ namespace RUNTIME.BROWSE
 
         private DataSet LoadDataSource()
         {
-            SqlDataAdapter sqlDataAdapter = new SqlDataAdapter(SQLDataSource, ActiveConnection);
-            DataSet ds = new DataSet();
-            sqlDataAdapter.Fill(ds);
-            return ds;
+            using (SqlDataAdapter sqlDataAdapter = new SqlDataAdapter(SQLDataSource, ActiveConnection))
+            using (sqlDataAdapter.SelectCommand)
+            {
+                DataSet ds = new DataSet();
+                sqlDataAdapter.Fill(ds);
+                return ds;
+            }
         }
 
         public void RefreshDataSourceAction()

@@ -318,7 +318,7 @@ namespace RUNTIME.BROWSE
             {
                 GetSelectedRow();
             }
-            catch (Exception x) { CRuntime.MsgError(x); }
+            catch (Exception x) { DialogResult = DialogResult.None; CRuntime.MsgError(x); }
         }
 
         private void fgBrowse_DoubleClick(object sender, EventArgs e)

@@ -167,11 +167,8 @@ namespace RUNTIME.CONTROLS {
 
 		#region Events
 		private void EVRETIATextbox_Enter(object sender, System.EventArgs e) {
-			Thread myHighlighter = new Thread(new ThreadStart(this.Highlight));
-			myHighlighter.IsBackground = true;
-			myHighlighter.Priority = ThreadPriority.Highest;
-			myHighlighter.Start();
-			Thread.Sleep(1);
+			// SelectAll sesudah Enter selesai, di thread UI
+			this.BeginInvoke(new MethodInvoker(this.Highlight));
 		}
 		#endregion
 
@@ -249,7 +246,7 @@ namespace RUNTIME.CONTROLS {
 				if((line > -1) && (this.Created) && (line < this.Lines.Length)) {
 					string[] lines = new string[(line + 1)];
 					Array.Copy(this.Lines, lines, (line + 1));
-					int idx = string.Join("\n", lines).Length + (line + 1);
+					int idx = string.Join("\n", lines).Length + line;
 					if(idx > -1) this.Select(idx, 0);
 					this.ScrollToCaret();
 				}
