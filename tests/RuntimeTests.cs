@@ -308,6 +308,8 @@ namespace Tests {
 			public ToolBarButton Save { get { return btnSave; } }
 			public ToolBarButton Find { get { return btnFind; } }
 			public ToolBarButton Delete { get { return btnDelete; } }
+			public ToolBarButton Update { get { return btnUpdate; } }
+			public ToolBarButton CloseButton { get { return btnClose; } }
 		}
 
 		[Fact]
@@ -330,9 +332,20 @@ namespace Tests {
 				Answer(DialogResult.Yes, delegate { f.Press(f.Delete); });
 				Assert.False(f.IsEditing);
 				Assert.False(f.Delete.Enabled);
+				f.AllowEdit = false;
 				f.Press(f.Find);
 				Assert.True(f.IsEditing);
+				Assert.False(f.Update.Enabled);
 				Assert.Equal("cvvasldcfl", log);
+				// each way of closing asks CloseFormClick
+				bool cancel = true;
+				f.CloseFormClick += delegate(ref bool c) { c = cancel; log += "x"; };
+				f.Press(f.CloseButton);
+				Assert.True(f.Visible);
+				cancel = false;
+				f.Close();
+				Assert.False(f.Visible);
+				Assert.EndsWith("xx", log);
 			}
 		}
 

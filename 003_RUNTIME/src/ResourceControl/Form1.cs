@@ -327,6 +327,10 @@ namespace RUNTIME.INHERITANCE
 
 		private void Form1_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
+			// setiap cara menutup form menanyakan CloseFormClick
+			close_canceled_ = false;
+			if(CloseFormClick != null)
+				CloseFormClick(ref close_canceled_);
 			e.Cancel = close_canceled_;
 		}
 
@@ -399,7 +403,7 @@ namespace RUNTIME.INHERITANCE
 			btnUpdate.Visible = true;
 			btnSave.Visible = false;
 
-			btnUpdate.Enabled = allow_save_;
+			btnUpdate.Enabled = allow_edit_;
 			btnDelete.Enabled = allow_delete_;
 			btnPrint.Enabled = allow_print_;
 
@@ -431,9 +435,6 @@ namespace RUNTIME.INHERITANCE
 		{
 			try
 			{
-				close_canceled_ = false;
-				if(CloseFormClick != null)
-					CloseFormClick(ref close_canceled_);
 				Close();
 			}
 			catch(Exception ex)
