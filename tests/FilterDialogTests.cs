@@ -27,7 +27,8 @@ namespace Tests {
 				"insert into Customer values ('Charlie', 25, '1990-05-06T12:00:00', 1, null)\n" +
 				"insert into Customer values ('Delta', 35, '1985-12-24T00:00:00', 1, null)\n" +
 				"insert into Customer values ('Echo', 40, '1990-05-06T23:00:00', 1, null)\n" +
-				"insert into Customer values ('Foxtrot', 38, '1990-05-06T11:00:00', 1, null)\n");
+				"insert into Customer values ('Foxtrot', 38, '1990-05-06T11:00:00', 1, null)\n" +
+				"insert into Customer values ('Golf', 31, '1990-05-06T23:59:30', 1, null)\n");
 			Assert.True(CConnection.ConnectSQL(db.Server, db.User, db.Password, "FilterTest"));
 		}
 
@@ -115,7 +116,7 @@ namespace Tests {
 					Assert.Equal(4, Tabs(f).TabCount); // Photo (varbinary) gets no tab
 					Condition(f, "Name", "not equal to");
 					ComboBox name = Get<ComboBox>(f, "Name", "cmbEqualTo");
-					Assert.Equal(6, name.Items.Count); // distinct names from the query
+					Assert.Equal(7, name.Items.Count); // distinct names from the query
 					name.Text = "O'Nëil";
 					Condition(f, "Age", "greater than");
 					Get<C1NumericEdit>(f, "Age", "txtNumericValue").Value = 30m;
@@ -132,15 +133,16 @@ namespace Tests {
 				DataTable shown = null;
 				user.Handle = delegate(Form p) { shown = ((FPreview)p).DataSource; p.Close(); };
 				Field<MenuItem>(main, "mnuPreview").PerformClick();
-				Assert.Equal("Echo;Foxtrot;", string.Join(";", Array.ConvertAll(shown.Select("", "Name"), r => r["Name"] + "")) + ";");
+				Assert.Equal("Echo;Foxtrot;Golf;", string.Join(";", Array.ConvertAll(shown.Select("", "Name"), r => r["Name"] + "")) + ";");
 
 				user.FileName = Path.Combine(dir, "customers.csv");
 				Field<MenuItem>(main, "mnuExport").PerformClick();
 				string[] lines = File.ReadAllLines(user.FileName);
 				Array.Sort(lines);
-				Assert.Equal(2, lines.Length);
+				Assert.Equal(3, lines.Length);
 				Assert.StartsWith("Echo", lines[0]);
 				Assert.StartsWith("Foxtrot", lines[1]);
+				Assert.StartsWith("Golf", lines[2]);
 				Field<MenuItem>(main, "mnuSaveSetting").PerformClick();
 			}
 

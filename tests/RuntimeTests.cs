@@ -144,6 +144,8 @@ namespace Tests {
 			CFilter f = new CFilter();
 			Assert.Equal("[s].[Quantity]  >=  5 ", f.GetValue(m, FilterCondition.GreaterOrEqualTo, true, true, 5));
 			Assert.Equal("[stock].[qty]  BETWEEN  1 AND 9 ", f.GetValue(m, FilterCondition.Between, false, false, "1 AND 9"));
+			Assert.Equal("[stock].[qty]  NOT BETWEEN  1 AND 9 ", f.GetValue(m, FilterCondition.NotBetween, false, false, 1, 9));
+			Assert.Equal("[stock].[qty]  IN  (1, 2, 4) ", f.GetValue(m, FilterCondition.OneOf, false, false, 1, 2, 4));
 			Assert.Equal("", f.GetValue(m, FilterCondition.AnyValue, true, true, 5));
 			Assert.Equal("", f.GetValue(m, FilterCondition.EqualTo, true, true));
 			Assert.Equal("[Quantity] is less than 3 ", f.GetCriteria("Quantity", FilterCondition.LessThan, 3));

@@ -213,6 +213,10 @@ namespace RUNTIME.Filter
 
 			string fieldName = alisedField ? filterMapping.AliasFieldName : filterMapping.FieldName;
 			fieldName = string.Format("[{0}].[{1}]", aliasedTable ? filterMapping.AliasSourceStatement : filterMapping.SourceStatement, fieldName);
+			if (values.Length > 1 && (condition == FilterCondition.Between || condition == FilterCondition.NotBetween))
+				return string.Format("{0} {1} {2} AND {3} ", fieldName, GetConditionSQLOperator(condition), values[0], values[1]);
+			if (values.Length > 1 && (condition == FilterCondition.OneOf || condition == FilterCondition.NotOneOf))
+				return string.Format("{0} {1} ({2}) ", fieldName, GetConditionSQLOperator(condition), string.Join(", ", values));
 			return string.Format("{0} {1} {2} ", fieldName, GetConditionSQLOperator(condition), values[0]); 
 		}
 	}

@@ -616,7 +616,7 @@ namespace RUNTIME.Filter
 						aliasedTable,
 						CRuntime.CDateSQL(new DateTime(date1.Year,date1.Month,date1.Day,0,0,0))+ 
 						" AND " +
-						CRuntime.CDateSQL(new DateTime(date2.Year,date2.Month,date2.Day,23,59,0)));
+						CRuntime.CDateSQL(new DateTime(date2.Year,date2.Month,date2.Day,23,59,59)));
 				default: 
 					return filter.GetValue(this._filterMapping,
 						(notBetween ? FilterCondition.NotBetween : FilterCondition.Between),
