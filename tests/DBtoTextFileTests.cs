@@ -153,6 +153,11 @@ namespace Tests {
 			user.OnMain = delegate(FMain f) {
 				seen.Add(f.Text + "|" + Get<StatusBarPanel>(f, "stbVersion").Text + "|" + Get<ComboBox>(f, "cmbQueryType").Text + "|" + Get<MenuItem>(f, "mnuNewQuery").Visible + "|" +
 					Get<Label>(f, "lblCopyRight").Text + "|" + Get<LinkLabel>(f, "lnkWebsite").Text + "|" + Columns(f).Length);
+				// Ctrl+X in a text box is no menu shortcut: it is left to the box (cut), the program goes on
+				TextBox server = Get<TextBox>(f, "txtServerName");
+				server.Focus();
+				object[] key = { Message.Create(server.Handle, 0x100, (IntPtr)Keys.X, IntPtr.Zero), Keys.Control | Keys.X };
+				seen.Add("Ctrl+X taken: " + typeof(Form).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, key));
 				Call(f, "picLogo_Click", f, EventArgs.Empty);
 				Click(f, "mnuExit");
 			};
@@ -162,7 +167,7 @@ namespace Tests {
 			};
 			typeof(CMain).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[] { "/admin" } });
 			Assert.True(CMain.IsAdmin);
-			Assert.Equal(new string[] { "DB to Text File v.1.0.0.0|Version 1.0.0.0|Customers|True|Copyright©2008|www.vendor.example|5", "FAbout|Version 1.0.0.0" }, seen.ToArray());
+			Assert.Equal(new string[] { "DB to Text File v.1.0.0.0|Version 1.0.0.0|Customers|True|Copyright©2008|www.vendor.example|5", "Ctrl+X taken: False", "FAbout|Version 1.0.0.0" }, seen.ToArray());
 		}
 
 		// The pointer resting on each button with a tooltip in turn (ticks of the program's own message loop): the tip
@@ -303,6 +308,17 @@ namespace Tests {
 			foreach (DataColumn c in shown.Columns) cells.Add(c.ColumnName);
 			foreach (DataRow r in shown.Rows) cells.Add("" + r["code"]);
 			Assert.Equal(new string[] { "code", "name", "amount", "joined", "C02", "C01" }, cells.ToArray());
+			// settings saved, then a column taken out of the query: the other columns keep their orders
+			Click(f, "mnuSaveSetting");
+			f.Dispose();
+			CMain.MasterQuery.Rows[0]["sql_query"] = "select code, amount, joined, active from customer";
+			CMain.SaveResource();
+			CMain.LoadResource();
+			f = Open();
+			Click(f, "mnuPreview");
+			cells.Clear();
+			foreach (DataColumn c in shown.Columns) cells.Add(c.ColumnName);
+			Assert.Equal(new string[] { "code", "amount", "joined" }, cells.ToArray());
 		}
 
 		[Fact]

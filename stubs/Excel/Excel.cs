@@ -13,6 +13,10 @@ namespace Excel {
 		public Workbooks Workbooks {
 			get { return _workbooks; }
 		}
+
+		// Excel ends here; the stand-in runs no Excel process, so there is nothing left to end.
+		public void Quit() {
+		}
 	}
 
 	public class ApplicationClass : Application {

@@ -527,7 +527,7 @@ namespace db2Text {
 			// mnuExit
 			// 
 			this.mnuExit.Index = 15;
-			this.mnuExit.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
+			this.mnuExit.Shortcut = System.Windows.Forms.Shortcut.AltF4;
 			this.mnuExit.Text = "Exit";
 			this.mnuExit.Click += new System.EventHandler(this.mnuExit_Click);
 			// 
@@ -1135,33 +1135,38 @@ namespace db2Text {
 
 					if (saveDialog.FilterIndex == 3) {
 						Excel.Application excApp = new  Excel.ApplicationClass();
-						Excel.Workbook excBook = excApp.Workbooks.Add(System.Reflection.Missing.Value);
-						Excel.Worksheet excSheet = (Excel.Worksheet)excBook.Worksheets.Add(System.Reflection.Missing.Value,System.Reflection.Missing.Value,1,System.Reflection.Missing.Value);
+						try {
+							Excel.Workbook excBook = excApp.Workbooks.Add(System.Reflection.Missing.Value);
+							Excel.Worksheet excSheet = (Excel.Worksheet)excBook.Worksheets.Add(System.Reflection.Missing.Value,System.Reflection.Missing.Value,1,System.Reflection.Missing.Value);
 					
-						int x = 1;
-						int y = 1;
+							int x = 1;
+							int y = 1;
 
-						if (this.chkFirstRowAsHeader.Checked) {
-							for(int j=0;j<result.Columns.Count;j++) {
-								excSheet.Cells[y,x] = result.Columns[j].ColumnName;
-								x++;
+							if (this.chkFirstRowAsHeader.Checked) {
+								for(int j=0;j<result.Columns.Count;j++) {
+									excSheet.Cells[y,x] = result.Columns[j].ColumnName;
+									x++;
+								}
+								x = 1;
+								y++;
 							}
-							x = 1;
-							y++;
-						}
 
-						for(int i=0;i<result.Rows.Count;i++) {
-							for(int j=0;j<result.Columns.Count;j++) {
-								excSheet.Cells[y,x] = result.Rows[i][j].ToString();
-								x++;
+							for(int i=0;i<result.Rows.Count;i++) {
+								for(int j=0;j<result.Columns.Count;j++) {
+									excSheet.Cells[y,x] = result.Rows[i][j].ToString();
+									x++;
+								}
+								x = 1;
+								y++;
+								CRuntime.BusyCursorMessage = string.Format("Writing completion : {0:0}%",((i+1)*100/result.Rows.Count));
 							}
-							x = 1;
-							y++;
-							CRuntime.BusyCursorMessage = string.Format("Writing completion : {0:0}%",((i+1)*100/result.Rows.Count));
-						}
 
-						excSheet.Columns.AutoFit();
-						excBook.Close(true,saveDialog.FileName,false);
+							excSheet.Columns.AutoFit();
+							excBook.Close(true,saveDialog.FileName,false);
+						}
+						finally {
+							excApp.Quit();
+						}
 					}
 					else {
 						using(StreamWriter sw = new StreamWriter(saveDialog.FileName)) {
@@ -1478,8 +1483,11 @@ namespace db2Text {
 				if (order != "") { ht2.Add(sequence,columnName + " " + order); }
 			}
 
-			for (int i=0;i<ht1.Count;i++) {
-				int index = i + 1;
+			// urutan kolom bisa berlubang (setting lama, kolom yang sudah dihapus)
+			ArrayList sequences = new ArrayList(ht1.Keys);
+			sequences.Sort();
+			for (int i=0;i<sequences.Count;i++) {
+				int index = (int)sequences[i];
 				if (ht1.Contains(index)) {
 					if (fieldName != "") { fieldName += ", "; }
 					string theValue = "" + ht1[index];
