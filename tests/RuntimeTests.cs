@@ -247,6 +247,7 @@ namespace Tests {
 			Assert.True(r.SaveToResource());
 			CResource loaded = new CResource(file);
 			Assert.True(loaded.LoadFromResource());
+			Assert.True(loaded.LoadFromResource());
 			Assert.Equal("db2", loaded["server"]);
 			Assert.Equal(1433, loaded["port"]);
 			Assert.Null(loaded["missing"]);

@@ -162,7 +162,7 @@ namespace RUNTIME {
 					while(id.MoveNext()){
 						string rKey=id.Key + "";
 						object rValue=id.Value;
-						Data.Add(rKey,rValue);
+						Data[rKey]=rValue;
 					}
 					rsxr.Close();
 					return true;

@@ -87,10 +87,12 @@ namespace RUNTIME.CONTROLS
         {
             try
             {
-                Graphics g = this.CreateGraphics();
-                Brush brush = new LinearGradientBrush(this.ClientRectangle, Color.SteelBlue, Color.WhiteSmoke, LinearGradientMode.Horizontal);
-                g.FillRectangle(brush, this.ClientRectangle);
-                DrawText();
+                using (Graphics g = this.CreateGraphics())
+                using (Brush brush = new LinearGradientBrush(this.ClientRectangle, Color.SteelBlue, Color.WhiteSmoke, LinearGradientMode.Horizontal))
+                {
+                    g.FillRectangle(brush, this.ClientRectangle);
+                    DrawText();
+                }
             }
             catch (Exception exc)
             {
@@ -102,17 +104,19 @@ namespace RUNTIME.CONTROLS
         {
             try
             {
-                Graphics g = this.CreateGraphics();
-                Brush b = new LinearGradientBrush(this.ClientRectangle, Color.White, Color.White, LinearGradientMode.Horizontal);
-                Size textSize = g.MeasureString(_text, Font).ToSize();
+                using (Graphics g = this.CreateGraphics())
+                using (Brush b = new LinearGradientBrush(this.ClientRectangle, Color.White, Color.White, LinearGradientMode.Horizontal))
+                using (System.Drawing.StringFormat f = new StringFormat())
+                {
+                    Size textSize = g.MeasureString(_text, Font).ToSize();
 
-                // Locate
-                System.Drawing.Rectangle r = ClientRectangle;
-                r.Location = new Point(_leftMargin, (r.Height - textSize.Height) / 2);
+                    // Locate
+                    System.Drawing.Rectangle r = ClientRectangle;
+                    r.Location = new Point(_leftMargin, (r.Height - textSize.Height) / 2);
 
-                // Draw string to screen.
-                System.Drawing.StringFormat f = new StringFormat();
-                g.DrawString(_text, this.Font, b, r, f);
+                    // Draw string to screen.
+                    g.DrawString(_text, this.Font, b, r, f);
+                }
             }
             catch (Exception exc)
             {
