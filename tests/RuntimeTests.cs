@@ -221,6 +221,8 @@ namespace Tests {
 		[Fact]
 		public void NumberBaseConversions() {
 			Assert.Equal(255, CRuntime.HexToDec("FF"));
+			Assert.Equal(255, CRuntime.HexToDec("ff"));
+			Assert.True(CRuntime.CObjectToBool(null));
 			Assert.Equal(4096, CRuntime.HexToDec("1000"));
 			Assert.Equal("FF", CRuntime.DecToHex(255));
 			Assert.Equal("1000", CRuntime.DecToHex(4096));
@@ -302,6 +304,13 @@ namespace Tests {
 			first.Close();
 			CRuntime.ShowSDIForm(typeof(Form2));
 			Form again = Assert.Single(OpenForms(typeof(Form2)));
+			Assert.NotSame(first, again);
+			again.Close();
+			CRuntime.ShowSDIForm1(typeof(Form2), null);
+			first = Assert.Single(OpenForms(typeof(Form2)));
+			first.Close();
+			CRuntime.ShowSDIForm1(typeof(Form2), null);
+			again = Assert.Single(OpenForms(typeof(Form2)));
 			Assert.NotSame(first, again);
 			again.Close();
 		}

@@ -383,6 +383,7 @@ namespace RUNTIME
 				form = (Form) type.InvokeMember(null, BindingFlags.CreateInstance, null, null, null);							
 				if((parent != null)&&(parent.IsMdiContainer))
 					form.MdiParent = parent;
+				form.Closed += new EventHandler(Form_Closed);
 				_formBuffer.Add(name, form);
 			}
 			if(form != null)			
@@ -421,8 +422,9 @@ namespace RUNTIME
 		
 		public static void SaveSetting(string location, string category, string name, object value)
 		{
-			Microsoft.Win32.RegistryKey key = Registry.CurrentUser.CreateSubKey(location);				
-			key.CreateSubKey(category).SetValue( name, value);
+			using (Microsoft.Win32.RegistryKey key = Registry.CurrentUser.CreateSubKey(location))
+			using (Microsoft.Win32.RegistryKey sub = key.CreateSubKey(category))
+				sub.SetValue( name, value);
 		}
 
 		public static void SaveSetting(string category, string name, object value)
@@ -438,8 +440,9 @@ namespace RUNTIME
 
 		public static object GetSetting(string location, string category, string name, object defaultvalue)
 		{	
-			RegistryKey key = Registry.CurrentUser.CreateSubKey(location);
-			return key.CreateSubKey(category).GetValue(name, defaultvalue);	
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(location))
+			using (RegistryKey sub = (key == null ? null : key.OpenSubKey(category)))
+				return (sub == null ? defaultvalue : sub.GetValue(name, defaultvalue));
 		}
 		public static object GetSetting(string category, string name, object defaultvalue)
 		{	
@@ -533,7 +536,7 @@ namespace RUNTIME
 
 		public static bool CObjectToBool(object value)
 		{
-			return bool.Parse((value == null)? "1" : value + "");
+			return bool.Parse((value == null)? "True" : value + "");
 		}
 
 		public static string CObjectToString(object value)
@@ -877,8 +880,8 @@ namespace RUNTIME
             if (System.IO.File.Exists(filename) == false)
 				return null;
 
-            System.IO.StreamReader openfile = new System.IO.StreamReader(filename);
-            return openfile.ReadToEnd();
+            using (System.IO.StreamReader openfile = new System.IO.StreamReader(filename))
+                return openfile.ReadToEnd();
 			}
 			catch
 			{
@@ -1058,7 +1061,7 @@ namespace RUNTIME
 		private static long HexaDigitValue(string value)
 		{
 			long val = 0;
-			switch(value)
+			switch(value.ToUpper())
 			{
 				case "A": 
 					val = 10;
