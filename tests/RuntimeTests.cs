@@ -288,6 +288,21 @@ namespace Tests {
 			Answer(DialogResult.Cancel, delegate { cancel = InputBox.Show("Name ?", "Input", "Budi", true); });
 			Assert.Equal("Budi", ok);
 			Assert.Null(cancel);
+			// not multiline: Enter (the accept button) confirms
+			string entered = null;
+			using(System.Windows.Forms.Timer enter = new System.Windows.Forms.Timer()) {
+				enter.Interval = 50;
+				enter.Tick += delegate {
+					foreach(Form f in Application.OpenForms)
+						if(f is InputBox && f.Visible) {
+							if(f.AcceptButton != null) f.AcceptButton.PerformClick(); else f.DialogResult = DialogResult.Cancel;
+							break;
+						}
+				};
+				enter.Start();
+				entered = InputBox.Show("Name ?", "Input", "Budi", false);
+			}
+			Assert.Equal("Budi", entered);
 		}
 
 		static Form[] OpenForms(Type type) {

@@ -42,6 +42,7 @@ namespace RUNTIME
 		public bool Multiline{
 			set{
 				txtInput.Multiline = value;
+				if(!value) return;
 				txtInput.ScrollBars = ScrollBars.Vertical;
 				this.AcceptButton = null;
 				this.Height += 100;
@@ -237,18 +238,20 @@ namespace RUNTIME
 		}
 		
 		public static string Show(string Message, string Title, string DefaultValue){
-			InputBox giBox = new InputBox(Message, Title, DefaultValue);
-			if(giBox.ShowDialog()==DialogResult.OK){
-				return giBox.Value;
+			using(InputBox giBox = new InputBox(Message, Title, DefaultValue)){
+				if(giBox.ShowDialog()==DialogResult.OK){
+					return giBox.Value;
+				}
 			}
 			return null;
 		}
 
 		public static string Show(string Message, string Title, string DefaultValue, bool Multiline){
-			InputBox giBox = new InputBox(Message, Title, DefaultValue);
-			giBox.Multiline = Multiline;
-			if(giBox.ShowDialog()==DialogResult.OK){
-				return giBox.Value;
+			using(InputBox giBox = new InputBox(Message, Title, DefaultValue)){
+				giBox.Multiline = Multiline;
+				if(giBox.ShowDialog()==DialogResult.OK){
+					return giBox.Value;
+				}
 			}
 			return null;
 		}
