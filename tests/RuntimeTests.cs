@@ -392,6 +392,10 @@ namespace Tests {
 					Push(bar, Field<ToolBarButton>(f, "toolBarUpdate"));
 				});
 				Assert.Equal("WGEEdit update", log);
+				// the mode changed once loaded switches the toolbar
+				f.FormDetailMode = enmFormDetailMode.WGENew;
+				Answer(DialogResult.OK, delegate { Push(bar, Field<ToolBarButton>(f, "toolBarSave")); });
+				Assert.Equal("WGEEdit updateWGENew save ", log);
 				Push(bar, Field<ToolBarButton>(f, "toolBarClose"));
 				Assert.False(f.Visible);
 			}

@@ -87,7 +87,7 @@ namespace RUNTIME.INHERITANCE
 		{
 			//adjust horizontal
 			if(location.X < SystemInformation.WorkingArea.Left)
-				location.X = 0;
+				location.X = SystemInformation.WorkingArea.Left;
 			else if(location.X + this.Width > SystemInformation.WorkingArea.Right)
 				location.X = SystemInformation.WorkingArea.Right - this.Width;
 

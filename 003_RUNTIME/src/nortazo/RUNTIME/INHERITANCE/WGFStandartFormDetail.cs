@@ -38,6 +38,7 @@ namespace RUNTIME.INHERITANCE
 						this.Text = _formTitle;
 						break;
 				}
+				SwitchToolbar(_formDetailMode);
 			}
 		}
 
