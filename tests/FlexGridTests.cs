@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.Globalization;
 using System.Reflection;
 using System.Threading;
@@ -108,6 +109,14 @@ namespace Tests {
 			Assert.Equal(grid.LastRow, grid.Row);
 			Assert.Equal(2, grid.Col);
 			Assert.Null(Editor(grid));
+
+			// after Enter, a double click on a cell still edits it
+			Rectangle cell = (Rectangle)typeof(C1FlexGrid).GetMethod("CellRect", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { 2, 5 });
+			Point center = new Point(cell.X + cell.Width / 2, cell.Y + cell.Height / 2);
+			Cursor.Position = grid.PointToScreen(center);
+			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, center.X, center.Y, 0) });
+			typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { EventArgs.Empty });
+			Assert.NotNull(Editor(grid));
 		}
 
 		[Fact]
@@ -199,6 +208,7 @@ namespace Tests {
 			table.Columns.Add("id", typeof(int));
 			table.Columns.Add("name", typeof(string));
 			table.Columns.Add("amount", typeof(decimal));
+			table.Columns.Add("born", typeof(DateTime));
 			table.Rows.Add(1, "alice", 10.5m);
 			table.Rows.Add(2, "bob", DBNull.Value);
 			table.Rows.Add(3, "carol", 7m);
@@ -216,6 +226,10 @@ namespace Tests {
 			Assert.Equal("#,##0", grid.Cols["id"].Format);
 			Assert.Equal("amount", grid.Rows[0][2]);
 			Assert.Equal(DBNull.Value, grid.Rows[2]["amount"]);
+			// a short-date column takes the grid's date format
+			grid.Cols["born"].Format = "d";
+			grid.ReformatFlexgrid();
+			Assert.Equal(grid.DateFormat, grid.Cols["born"].Format);
 
 			grid.Select(grid.FirstRow, 1, true);
 			Type(grid, 'c');

@@ -159,7 +159,7 @@ namespace COMPONENT.CONTROLS
                 {
                     this.KeyActionEnter = KeyActionEnum.None;
                     this.AutoSearch = AutoSearchEnum.FromTop;
-                    this.AutoSearchDelay = 5000;
+                    this.AutoSearchDelay = 5;
                     this.EditOptions = EditFlags.None;
                     this.AllowEditing = false;
                     this.SelectionMode = SelectionModeEnum.ListBox;
@@ -169,7 +169,7 @@ namespace COMPONENT.CONTROLS
                 {
                     this.KeyActionEnter = KeyActionEnum.None;
                     this.AutoSearch = AutoSearchEnum.FromCursor;
-                    this.AutoSearchDelay = 500;
+                    this.AutoSearchDelay = 0.5;
                     this.EditOptions = EditFlags.None;
                     this.AllowEditing = true;
                     this.SelectionMode = SelectionModeEnum.ListBox;
@@ -361,7 +361,7 @@ namespace COMPONENT.CONTROLS
                         //DateFormat
                         if (this.Cols[i].DataType == typeof(DateTime) && (this.Cols[i].Format.ToLower().Equals("d")))
                         {
-                            this.Cols[i].Format = _dateTimeFormat;
+                            this.Cols[i].Format = _dateFormat;
                         }
                         //Numeric
                         else if (this.Cols[i].DataType != typeof(string) && this.Cols[i].DataType != typeof(DateTime) && this.Cols[i].Format.Trim() == "")
@@ -562,9 +562,9 @@ namespace COMPONENT.CONTROLS
                         {
                             int row = this.Row;
                             this.RemoveItem(row);
-                            if (this.Rows.Count == this.Rows.Fixed + 1)
+                            if (this.Rows.Count == this.Rows.Fixed)
                             {
-                                this.Rows.Count = this.Rows.Fixed + 2;
+                                this.Rows.Count = this.Rows.Fixed + 1;
                             }
                             else if (row - 1 >= this.Rows.Fixed) this.Row = row - 1;
                             e.Handled = true;
@@ -593,6 +593,13 @@ namespace COMPONENT.CONTROLS
         private void EVRETIAFlexGrid_BeforeEdit(object sender, C1.Win.C1FlexGrid.RowColEventArgs e)
         {
             e.Cancel = this._enterPressed;
+        }
+
+        // edit dengan mouse bukan lanjutan dari Enter
+        protected override void OnMouseDown(System.Windows.Forms.MouseEventArgs e)
+        {
+            _enterPressed = false;
+            base.OnMouseDown(e);
         }
 
         
