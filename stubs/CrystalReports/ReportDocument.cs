@@ -32,6 +32,13 @@ namespace CrystalDecisions.CrystalReports.Engine
 		{
 			data = dataTable;
 		}
+
+		// releases the report: its file and data
+		public void Close()
+		{
+			fileName = "";
+			data = null;
+		}
 	}
 
 	public class LoadSaveReportException : Exception

@@ -52,6 +52,15 @@ namespace RUNTIME.REPORT
 			this.ResumeLayout(false);
 		}
 
+		// report dilepas begitu jendela ditutup
+		protected override void OnClosed(EventArgs e)
+		{
+			ReportDocument report = this.crystalReportViewer.ReportSource as ReportDocument;
+			if(report != null)
+				report.Close();
+			base.OnClosed(e);
+		}
+
 		// file report dicari di folder program bila tidak diberi path lengkap
 		public void ShowReport(string reportFile, DataTable dataTable, bool asDialog, bool maximized)
 		{
