@@ -83,7 +83,7 @@ namespace Tests {
 		readonly SqlServerFixture db;
 		public SecurityLoginTests(SqlServerFixture db) { this.db = db; }
 
-		// Connect2Database loads the saved connection settings over the ones set here: save these, clear them after.
+		// InitApplication starts from the saved connection settings: save these, clear them after.
 		public void Dispose() {
 			CConnection.ServerName = CConnection.UserName = CConnection.Password = CConnection.DatabaseName = "";
 			CConnection.SaveDatabaseInformations();
