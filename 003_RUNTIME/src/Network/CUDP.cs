@@ -64,11 +64,6 @@ namespace RUNTIME.Network
         private Byte[] _buffData;
 
         /// <summary>
-        /// attribute untuk menampung signal synchronizatin.
-        /// </summary>
-        private IAsyncResult _receivedSyncResult;
-
-        /// <summary>
         /// tempat untuk menampung Thread untuk broadcast.
         /// </summary>
         private Thread _broadcastThread;
@@ -256,7 +251,7 @@ namespace RUNTIME.Network
 		/// </summary>
 		private void WaitForData()
 		{
-			_receivedSyncResult = _udpServer.BeginReceive(
+			_udpServer.BeginReceive(
 					_buffData,
 					0, _buffData.Length,
 					SocketFlags.None,

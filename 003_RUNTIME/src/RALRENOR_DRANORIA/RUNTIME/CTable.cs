@@ -682,7 +682,6 @@ namespace RUNTIME.DATABASE
 			string sqlParametersFormat = "private SqlParameter[] SQLParameters()\r\n{0}\r\nArrayList __parameters = new ArrayList(){7}{5}return (SqlParameter[])__parameters.ToArray(typeof(SqlParameter)){7}{1}\r\n";
 			StringBuilder sqlSPParametersSSBuilder = new StringBuilder();
 			string sqlSPParametersFormat = "__parameters.Add(new SqlParameter({8}@{3}{8},_{3})){7}";
-			string sqlSPParametersFormatWithOldValue = "__parameters.Add(new SqlParameter({8}@{3}{9}{8},_{3}{9})){7}";
 
 
 

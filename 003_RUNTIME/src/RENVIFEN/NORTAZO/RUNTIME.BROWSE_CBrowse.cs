@@ -123,8 +123,11 @@ namespace RUNTIME.BROWSE
 
         public virtual void AddKey(string key, bool primary)
         {
-            if (primary) _Keys.Remove(key);
-            if (primary) _Keys.Insert(0, key);
+            if (primary)
+            {
+                _Keys.Remove(key);
+                _Keys.Insert(0, key);
+            }
             else if (!_Keys.Contains(key)) _Keys.Add(key);
         }
 

@@ -61,14 +61,15 @@ namespace PrinterFunction
 				Forms = new System.Drawing.Printing.PaperSize[pcReturned - 1 + 1];
 				for (i = 0; i <= pcReturned - 1; i++)
 				{
+					FORM_INFO_1 Info = Form(Buffer, i);
 					Forms[i] = new System.Drawing.Printing.PaperSize("", 0, 0);
-					Forms[i].PaperName = Strings.Space(StrLen(Form(Buffer, i).pName));
+					Forms[i].PaperName = Strings.Space(StrLen(Info.pName));
 					PaperNameString = Forms[i].PaperName;
-					StrCpy(ref PaperNameString, Form(Buffer, i).pName); // Copy the first one to the string
+					StrCpy(ref PaperNameString, Info.pName); // Copy the first one to the string
 					Forms[i].PaperName = PaperNameString;
 
-					Forms[i].Width = (int)(Math.Round(PrinterUnitConvert.Convert(Form(Buffer, i).Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
-					Forms[i].Height = (int)(Math.Round(PrinterUnitConvert.Convert(Form(Buffer, i).Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms[i].Width = (int)(Math.Round(PrinterUnitConvert.Convert(Info.Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms[i].Height = (int)(Math.Round(PrinterUnitConvert.Convert(Info.Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
 				}
 
 				ClosePrinter(hPrinter);
@@ -100,10 +101,11 @@ namespace PrinterFunction
 
 				for (i = 0; i <= pcReturned - 1; i++)
 				{
+					FORM_INFO_1 Info = Form(Buffer, i);
 					Forms = new System.Drawing.Printing.PaperSize("", 0, 0);
-					Forms.PaperName = Strings.Space(StrLen(Form(Buffer, i).pName));
+					Forms.PaperName = Strings.Space(StrLen(Info.pName));
 					PaperNameString = Forms.PaperName;
-					StrCpy(ref PaperNameString, Form(Buffer, i).pName); // Copy the first one to the string
+					StrCpy(ref PaperNameString, Info.pName); // Copy the first one to the string
 					Forms.PaperName = PaperNameString;
 
 					if (Operators.CompareString(Forms.PaperName, PaperName, false) == 0)
@@ -143,13 +145,14 @@ namespace PrinterFunction
 
 				for (i = 0; i <= pcReturned - 1; i++)
 				{
+					FORM_INFO_1 Info = Form(Buffer, i);
 					Forms = new System.Drawing.Printing.PaperSize("", 0, 0);
-					Forms.PaperName = Strings.Space(StrLen(Form(Buffer, i).pName));
+					Forms.PaperName = Strings.Space(StrLen(Info.pName));
 					PaperNameString = Forms.PaperName;
-					StrCpy(ref PaperNameString, Form(Buffer, i).pName); // Copy the first one to the string
+					StrCpy(ref PaperNameString, Info.pName); // Copy the first one to the string
 					Forms.PaperName = PaperNameString;
-					Forms.Width = (int)(Math.Round(PrinterUnitConvert.Convert(Form(Buffer, i).Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
-					Forms.Height = (int)(Math.Round(PrinterUnitConvert.Convert(Form(Buffer, i).Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms.Width = (int)(Math.Round(PrinterUnitConvert.Convert(Info.Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms.Height = (int)(Math.Round(PrinterUnitConvert.Convert(Info.Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
 
 					if (i + 1 == FormID)
 					{
