@@ -47,10 +47,7 @@ namespace PrinterFunction
 			int pcReturned = 0;
 			int i = default;
 			string PaperNameString;
-			IntPtr hDevMode;
-
-			IntPtr argpDefault = new IntPtr(0);
-			hDevMode = argpDefault;
+			IntPtr hDevMode = IntPtr.Zero;
 
 			if (OpenPrinter(ref PrinterName, ref hPrinter, hDevMode))
 			{
@@ -58,18 +55,17 @@ namespace PrinterFunction
 				Buffer = Marshal.AllocHGlobal(pcbNeeded);
 				EnumForms(hPrinter, 1, Buffer, pcbNeeded, ref pcbNeeded, ref pcReturned);
 
-				Forms = new System.Drawing.Printing.PaperSize[pcReturned - 1 + 1];
+				Forms = new PaperSize[pcReturned];
 				for (i = 0; i <= pcReturned - 1; i++)
 				{
 					FORM_INFO_1 Info = Form(Buffer, i);
-					Forms[i] = new System.Drawing.Printing.PaperSize("", 0, 0);
-					Forms[i].PaperName = Strings.Space(StrLen(Info.pName));
-					PaperNameString = Forms[i].PaperName;
+					Forms[i] = new PaperSize("", 0, 0);
+					PaperNameString = Strings.Space(StrLen(Info.pName));
 					StrCpy(ref PaperNameString, Info.pName); // Copy the first one to the string
 					Forms[i].PaperName = PaperNameString;
 
-					Forms[i].Width = (int)(Math.Round(PrinterUnitConvert.Convert(Info.Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
-					Forms[i].Height = (int)(Math.Round(PrinterUnitConvert.Convert(Info.Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Forms[i].Width = (int)Math.Round(PrinterUnitConvert.Convert(Info.Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display));
+					Forms[i].Height = (int)Math.Round(PrinterUnitConvert.Convert(Info.Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display));
 				}
 
 				ClosePrinter(hPrinter);
@@ -87,11 +83,9 @@ namespace PrinterFunction
 			IntPtr hPrinter = default;
 			int pcReturned = 0;
 			int i = default;
-			PaperSize Forms;
+			PaperSize Paper;
 			string PaperNameString;
-
-			IntPtr argpDefault = new IntPtr(0);
-			IntPtr hDevMode = argpDefault;
+			IntPtr hDevMode = IntPtr.Zero;
 
 			if (OpenPrinter(ref PrinterName, ref hPrinter, hDevMode))
 			{
@@ -102,13 +96,12 @@ namespace PrinterFunction
 				for (i = 0; i <= pcReturned - 1; i++)
 				{
 					FORM_INFO_1 Info = Form(Buffer, i);
-					Forms = new System.Drawing.Printing.PaperSize("", 0, 0);
-					Forms.PaperName = Strings.Space(StrLen(Info.pName));
-					PaperNameString = Forms.PaperName;
+					Paper = new PaperSize("", 0, 0);
+					PaperNameString = Strings.Space(StrLen(Info.pName));
 					StrCpy(ref PaperNameString, Info.pName); // Copy the first one to the string
-					Forms.PaperName = PaperNameString;
+					Paper.PaperName = PaperNameString;
 
-					if (Operators.CompareString(Forms.PaperName, PaperName, false) == 0)
+					if (Operators.CompareString(Paper.PaperName, PaperName, false) == 0)
 					{
 						ClosePrinter(hPrinter);
 						Marshal.FreeHGlobal(Buffer);
@@ -131,11 +124,9 @@ namespace PrinterFunction
 			IntPtr hPrinter = default;
 			int pcReturned = 0;
 			int i = default;
-			PaperSize Forms;
+			PaperSize Paper;
 			string PaperNameString;
-
-			IntPtr argpDefault = new IntPtr(0);
-			IntPtr hDevMode = argpDefault;
+			IntPtr hDevMode = IntPtr.Zero;
 
 			if (OpenPrinter(ref PrinterName, ref hPrinter, hDevMode))
 			{
@@ -146,19 +137,18 @@ namespace PrinterFunction
 				for (i = 0; i <= pcReturned - 1; i++)
 				{
 					FORM_INFO_1 Info = Form(Buffer, i);
-					Forms = new System.Drawing.Printing.PaperSize("", 0, 0);
-					Forms.PaperName = Strings.Space(StrLen(Info.pName));
-					PaperNameString = Forms.PaperName;
+					Paper = new PaperSize("", 0, 0);
+					PaperNameString = Strings.Space(StrLen(Info.pName));
 					StrCpy(ref PaperNameString, Info.pName); // Copy the first one to the string
-					Forms.PaperName = PaperNameString;
-					Forms.Width = (int)(Math.Round(PrinterUnitConvert.Convert(Info.Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
-					Forms.Height = (int)(Math.Round(PrinterUnitConvert.Convert(Info.Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display)));
+					Paper.PaperName = PaperNameString;
+					Paper.Width = (int)Math.Round(PrinterUnitConvert.Convert(Info.Width / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display));
+					Paper.Height = (int)Math.Round(PrinterUnitConvert.Convert(Info.Height / 10.0d, PrinterUnit.HundredthsOfAMillimeter, PrinterUnit.Display));
 
 					if (i + 1 == FormID)
 					{
 						ClosePrinter(hPrinter);
 						Marshal.FreeHGlobal(Buffer);
-						return Forms.PaperName;
+						return Paper.PaperName;
 					}
 				}
 
