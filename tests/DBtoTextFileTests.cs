@@ -429,7 +429,7 @@ namespace Tests {
 			Assert.Equal(new string[] { "code:String:1" }, Columns(f));
 
 			CMain.LoadResource();
-			Assert.Single(CMain.MasterQuery.Rows[0].GetChildRows(CMain._realtionsQuery2Parameter));
+			Assert.Single(CMain.MasterQuery.Rows[0].GetChildRows(CMain._relationsQuery2Parameter));
 			Assert.Equal(DBNull.Value, CMain.MasterQuery.Rows[0]["filter_query"]);
 			DataRow added = CMain.MasterQuery.NewRow();
 			CMain.MasterQuery.Rows.Add(added);

@@ -981,7 +981,7 @@ namespace db2Text {
 				if (this.isConnect()) {
 					DataRow selectedRow = CMain.MasterQuery.Rows.Find(this._selectedRowID);
 					string query = selectedRow["sql_query"] + "";
-					DataRow[] fieldSettings = selectedRow.GetChildRows(CMain._realtionsQuery2Fields);
+					DataRow[] fieldSettings = selectedRow.GetChildRows(CMain._relationsQuery2Fields);
 
 					string queryEx = string.Format("select top 1 * from ({0})[main]", query);
 					DataTable dataToshow = CConnection.ExecuteSelectTable(queryEx);
@@ -1035,7 +1035,7 @@ namespace db2Text {
 				selectedRow["dsn_name"] = DSNName;
 				selectedRow["odbc_connection"] = usingODBC;
 
-				DataRow[] masterSettings = selectedRow.GetChildRows(CMain._realtionsQuery2Parameter);
+				DataRow[] masterSettings = selectedRow.GetChildRows(CMain._relationsQuery2Parameter);
 				DataRow masterSetting;
 
 				if (masterSettings == null || masterSettings.Length == 0) {
@@ -1053,7 +1053,7 @@ namespace db2Text {
 					masterSetting["fixed_column_width"] = fixedColumnWidth;
 				}
 				
-				DataRow[] childRows = selectedRow.GetChildRows(CMain._realtionsQuery2Fields);
+				DataRow[] childRows = selectedRow.GetChildRows(CMain._relationsQuery2Fields);
 				DataRow theField;
 				if (childRows != null && childRows.Length > 0) {
 					foreach(DataRow row in childRows) {
@@ -1659,7 +1659,7 @@ namespace db2Text {
 				this.txtFilter.Tag = selectedRow["filter_value"] + "";
 				this.btnFilter.Tag = selectedRow["filter_query"] + "";
 
-				DataRow[] masterSettings = selectedRow.GetChildRows(CMain._realtionsQuery2Parameter);
+				DataRow[] masterSettings = selectedRow.GetChildRows(CMain._relationsQuery2Parameter);
 				DataRow masterSetting;
 				if (masterSettings != null && masterSettings.Length > 0) {
 					masterSetting = masterSettings[0];
@@ -1667,7 +1667,7 @@ namespace db2Text {
 					this.chkFirstRowAsHeader.Checked = (bool)masterSetting["first_row_is_header"];
 					this.chkFixedColumnWidth.Checked = (bool)CRuntime.GetDefaultValue(masterSetting["fixed_column_width"],typeof(bool));
 				}
-				DataRow[] fieldSettings = selectedRow.GetChildRows(CMain._realtionsQuery2Fields);
+				DataRow[] fieldSettings = selectedRow.GetChildRows(CMain._relationsQuery2Fields);
 				string query = selectedRow["sql_query"] + "";
 
 				if (this.isConnect()) {

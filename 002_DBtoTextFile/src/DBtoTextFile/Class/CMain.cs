@@ -11,8 +11,8 @@ namespace db2Text.Class {
 	/// </summary>
 	public class CMain {
 		public static string _configurationSettingFileName = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DBtoTextFile"), "db2Text.dat");
-		public static string _realtionsQuery2Parameter = "Query2Parameter";
-		public static string _realtionsQuery2Fields = "Query2Fields";
+		public static string _relationsQuery2Parameter = "Query2Parameter";
+		public static string _relationsQuery2Fields = "Query2Fields";
 
 		private static DataSet _resource;
 		private static bool _isAdmin = false;
@@ -88,11 +88,11 @@ namespace db2Text.Class {
 				master.PrimaryKey = new DataColumn[] { rowID };
 			}
 
-			if (!_resource.Relations.Contains(_realtionsQuery2Parameter)) {
-				_resource.Relations.Add(_realtionsQuery2Parameter, rowID, parameters.Columns["query_row_id"]);
+			if (!_resource.Relations.Contains(_relationsQuery2Parameter)) {
+				_resource.Relations.Add(_relationsQuery2Parameter, rowID, parameters.Columns["query_row_id"]);
 			}
-			if (!_resource.Relations.Contains(_realtionsQuery2Fields)) {
-				_resource.Relations.Add(_realtionsQuery2Fields, rowID, fields.Columns["query_row_id"]);
+			if (!_resource.Relations.Contains(_relationsQuery2Fields)) {
+				_resource.Relations.Add(_relationsQuery2Fields, rowID, fields.Columns["query_row_id"]);
 			}
 		}
 
