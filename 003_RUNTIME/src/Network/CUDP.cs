@@ -125,7 +125,7 @@ namespace RUNTIME.Network
         /// <param name="command"></param>
         public void BroadcastMessage(Int32 broadCastPort, OnReceivedEventHandler receivedEvent, params byte[] command)
         {
-          this.BroadcastMessageIntenal(broadCastPort, receivedEvent, command);
+          this.BroadcastMessageInternal(broadCastPort, receivedEvent, command);
         }
 
         /// <summary>
@@ -137,10 +137,10 @@ namespace RUNTIME.Network
         public void BroadcastMessage(Int32 broadCastPort, OnReceivedEventHandler receivedEvent, string command)
         {
           Byte[] xBytes = Encoding.ASCII.GetBytes(command);
-          this.BroadcastMessageIntenal(broadCastPort, receivedEvent, xBytes);
+          this.BroadcastMessageInternal(broadCastPort, receivedEvent, xBytes);
         }
 
-		private void BroadcastMessageIntenal(Int32 broadCastPort, OnReceivedEventHandler receivedEvent, params byte[] command)
+		private void BroadcastMessageInternal(Int32 broadCastPort, OnReceivedEventHandler receivedEvent, params byte[] command)
 		{
 			this.StopListening();
 
