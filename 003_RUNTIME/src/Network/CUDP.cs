@@ -148,7 +148,7 @@ namespace RUNTIME.Network
 			_udpServer = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 			_udpServer.EnableBroadcast = true;
 			IPEndPoint xBroadcastTo = new IPEndPoint(IPAddress.Broadcast, _broadcastPort);
-			_udpServer.Connect((EndPoint)xBroadcastTo);
+			_udpServer.Connect(xBroadcastTo);
 			_endPointBroadcastReceiver = (IPEndPoint)_udpServer.LocalEndPoint;  //receipent 
 			_udpServer.Send(command);
 			_udpServer.Close();
