@@ -19,10 +19,10 @@ namespace RUNTIME
 		}
 		public object Value{
 			get {
-				return value;
+				return _value;
 			}
 			set {
-				this.value = value;
+				_value = value;
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace RUNTIME
 		#region Fields
 
 		private string _fieldName = "";
-		private object value;
+		private object _value;
 		private string _conditionalOperator = null;
 		private string _conditionalConjunction = null;		
 		#endregion
