@@ -1213,13 +1213,13 @@ namespace RUNTIME.DATABASE
 		[Description("Mengembalikan DataSet Nama-nama database.")]
 		public static DataSet GetDatabaseLists()
 		{
-			var event1 = GetDatabaseListsEvent;
+			var lHandler = GetDatabaseListsEvent;
 			DataSet ds = new DataSet();
 
 			// Execute Event External
-			if (event1 != null)
+			if (lHandler != null)
 			{
-				event1(ref ds);
+				lHandler(ref ds);
 				return ds;
 			}
 
