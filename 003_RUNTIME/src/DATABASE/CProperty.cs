@@ -46,7 +46,7 @@ namespace RUNTIME.DATABASE
             get { return (CProperty)_tableField[propertyName]; }
             set
             {
-                CProperty pro = (CProperty)value;
+                CProperty pro = value;
                 if (_tableField.ContainsKey(pro.Name))
                     _tableField[pro.Name] = pro;
                 else
