@@ -496,7 +496,7 @@ namespace RUNTIME.DATABASE
 			string dropDef = "IF EXISTS (SELECT * FROM dbo.sysobjects WHERE id = object_id(N'[dbo].[{0}]') AND OBJECTPROPERTY(id, N'IsProcedure') = 1)\r\nDROP PROCEDURE [dbo].[{0}]";
 			dropDef = string.Format(dropDef,spName);
 
-			string updateDef = "DELETE FROM\r\n\t{0}\r\n{1}";
+			string deleteDef = "DELETE FROM\r\n\t{0}\r\n{1}";
 			string createDef = "CREATE PROCEDURE [{0}]\r\n{1}\r\nAS\r\nBEGIN\r\n{2}\r\nEND";
 			CField[] fields = this.Fields;
 			ArrayList varDefList = new ArrayList();
@@ -521,8 +521,8 @@ namespace RUNTIME.DATABASE
 				whereSet += string.Format("{0}",where.Trim());
 			}
 			whereSet = string.Format("--WHERE\r\n{0}",whereSet);
-			updateDef = string.Format(updateDef,NameBracket,whereSet);
-			createDef = string.Format(createDef,spName,spParamDefs,updateDef);
+			deleteDef = string.Format(deleteDef,NameBracket,whereSet);
+			createDef = string.Format(createDef,spName,spParamDefs,deleteDef);
 
 			string format = "{0}\r\n{1}\r\n\r\n{2}";
 			result = string.Format(format,dropDef,BatchDelimiter,createDef);
