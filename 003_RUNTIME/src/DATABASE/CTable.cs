@@ -252,8 +252,8 @@ namespace RUNTIME.DATABASE
 					{
 						sql = "SELECT TOP 1 {0} FROM {1}";
 						sql = string.Format(sql,QuoteIdentifier(field.Name),QuoteIdentifier(_name));
-						DataTable maxlength = CConnection.ExecuteSelectTable(sql);
-						if (maxlength!=null && maxlength.Columns.Count>0) field.Datatype = maxlength.Columns[0].DataType;
+						DataTable sampleTable = CConnection.ExecuteSelectTable(sql);
+						if (sampleTable!=null && sampleTable.Columns.Count>0) field.Datatype = sampleTable.Columns[0].DataType;
 					}
 
 					if (field.Default!="" && field.Default.Substring(0,1).Equals("(") & field.Default.Substring(field.Default.Length-1,1).Equals(")")) field.DefaultNoBracket = field.Default.Substring(1,field.Default.Length-2);
@@ -301,8 +301,8 @@ namespace RUNTIME.DATABASE
 					{
 						sql = "SELECT TOP 1 {0} FROM {1}";
 						sql = string.Format(sql,QuoteIdentifier(property.Name),QuoteIdentifier(_name));
-						DataTable maxlength = CConnection.ExecuteSelectTable(sql);
-						if (maxlength!=null && maxlength.Columns.Count>0) property.Datatype = maxlength.Columns[0].DataType;
+						DataTable sampleTable = CConnection.ExecuteSelectTable(sql);
+						if (sampleTable!=null && sampleTable.Columns.Count>0) property.Datatype = sampleTable.Columns[0].DataType;
 					}
 
 					if (property.Default!="" && property.Default.Substring(0,1).Equals("(") & property.Default.Substring(property.Default.Length-1,1).Equals(")")) property.DefaultNoBracket = property.Default.Substring(1,property.Default.Length-2);
