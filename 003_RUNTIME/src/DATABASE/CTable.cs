@@ -751,7 +751,7 @@ namespace RUNTIME.DATABASE
 				propertiesStringBuilder.AppendFormat(putGetPropertyFormat,format);
 
 				//NOT IDENTITY, NOT FORMULA: THE PARAMETERS THE INSERT AND UPDATE PROCEDURES DECLARE
-				if (!field.Identity && !field.Formula) sqlParametersSSBuilder.AppendFormat(sqlSPParametersFormat,format);
+				if (!field.Identity && !field.Formula) sqlSPParametersSSBuilder.AppendFormat(sqlSPParametersFormat,format);
 
 				if (field.Datatype==typeof(string)) assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachStringFormat,format); else if (field.Datatype.IsArray) assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachArrayFormat,format); else assignToObjectEachSSBuilder.AppendFormat(assignToObjectEachFormat,format);
 
@@ -770,8 +770,8 @@ namespace RUNTIME.DATABASE
 				}
 			}
 
-			format[5] = sqlParametersSSBuilder.ToString();
-			sqlSPParametersSSBuilder.AppendFormat(sqlParametersFormat,format);
+			format[5] = sqlSPParametersSSBuilder.ToString();
+			sqlParametersSSBuilder.AppendFormat(sqlParametersFormat,format);
 
 			format[5] = assignToObjectEachSSBuilder.ToString();
 			assignToObjectSSBuilder.AppendFormat(assignToObjectFormat,format);
@@ -803,7 +803,7 @@ namespace RUNTIME.DATABASE
 			propertiesStringBuilder.Append("#endregion\r\n\r\n");
 
 			methodsStringBuilder.AppendFormat(methodsFormat ,
-				sqlSPParametersSSBuilder.ToString()+
+				sqlParametersSSBuilder.ToString()+
 				assignToObjectSSBuilder.ToString()+
 				isExistSSBuilder.ToString()+
 				insertSSBuilder.ToString()+
