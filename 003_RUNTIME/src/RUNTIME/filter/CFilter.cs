@@ -206,12 +206,12 @@ namespace RUNTIME.Filter
 			}
 		}
 
-		public string GetValue(FilterMapping filterMapping, FilterCondition condition, bool alisedField, bool aliasedTable, params object[] values)
+		public string GetValue(FilterMapping filterMapping, FilterCondition condition, bool aliasedField, bool aliasedTable, params object[] values)
 		{
 			if (condition == FilterCondition.AnyValue) return "";
 			if (values.Length == 0) return "";
 
-			string fieldName = alisedField ? filterMapping.AliasFieldName : filterMapping.FieldName;
+			string fieldName = aliasedField ? filterMapping.AliasFieldName : filterMapping.FieldName;
 			fieldName = string.Format("[{0}].[{1}]", aliasedTable ? filterMapping.AliasSourceStatement : filterMapping.SourceStatement, fieldName);
 			if (values.Length > 1 && (condition == FilterCondition.Between || condition == FilterCondition.NotBetween))
 				return string.Format("{0} {1} {2} AND {3} ", fieldName, GetConditionSQLOperator(condition), values[0], values[1]);
