@@ -52,7 +52,7 @@ namespace RUNTIME.Filter
 			StringTableCondition.Rows.Clear();
 			foreach (byte condition in System.Enum.GetValues(typeof(FilterCondition)))
 			{
-				if (condition > 8) continue;
+				if (condition > (byte)FilterCondition.NotContainPhrase) continue;
 				StringTableCondition.Rows.Add(
 					condition,
 					GetConditionAlias((FilterCondition)condition),
@@ -71,7 +71,7 @@ namespace RUNTIME.Filter
 			NumericTableCondition.Rows.Clear();
 			foreach (byte condition in System.Enum.GetValues(typeof(FilterCondition)))
 			{
-				if ((condition > 4) && (condition<9)) continue;
+				if ((condition > (byte)FilterCondition.NotOneOf) && (condition<(byte)FilterCondition.LessThan)) continue;
 				NumericTableCondition.Rows.Add(
 					condition,
 					GetConditionAlias((FilterCondition)condition),
@@ -90,7 +90,7 @@ namespace RUNTIME.Filter
 			DatetimeTableCondition.Rows.Clear();
 			foreach (byte condition in System.Enum.GetValues(typeof(FilterCondition)))
 			{
-				if ((condition > 4) && (condition < 9)) continue;
+				if ((condition > (byte)FilterCondition.NotOneOf) && (condition < (byte)FilterCondition.LessThan)) continue;
 				DatetimeTableCondition.Rows.Add(
 					condition,
 					GetConditionAlias((FilterCondition)condition),
@@ -122,7 +122,7 @@ namespace RUNTIME.Filter
 			BooleanTableCondition.Rows.Clear();
 			foreach (byte condition in System.Enum.GetValues(typeof(FilterCondition)))
 			{
-				if (condition > 1) continue;
+				if (condition > (byte)FilterCondition.EqualTo) continue;
 				BooleanTableCondition.Rows.Add(
 					condition,
 					GetConditionAlias((FilterCondition)condition),
