@@ -55,7 +55,7 @@ namespace RUNTIME.Filter
 				SourceStatement = row["sourceStatement"].ToString(),
 				AliasSourceStatement = row["sourceStatementAlias"].ToString(),
 				IsTable = (bool)row["isTable"],
-				DataType = (FilterDataType)(row["dataType"])
+				DataType = (FilterDataType)row["dataType"]
 			};
 		}
 
