@@ -413,7 +413,7 @@ namespace RUNTIME.Filter
 		{			
 			TabPage tabPage = (TabPage)this.Parent;			
 
-			if (selectedValue != 0)
+			if (selectedValue != FilterCondition.AnyValue)
 				tabPage.Text = "* "+ this._filterMapping.AliasFieldName;
 			else
 				tabPage.Text = this._filterMapping.AliasFieldName;

@@ -332,7 +332,7 @@ namespace RUNTIME.Filter
 		private void SetFilterSigned(FilterCondition selectedValue)
 		{
 			TabPage _tabPage = (TabPage)this.Parent;
-			if (selectedValue != 0)
+			if (selectedValue != FilterCondition.AnyValue)
 				_tabPage.Text = "* " + _filterMapping.AliasFieldName;
 			else 
 				_tabPage.Text = _filterMapping.AliasFieldName;

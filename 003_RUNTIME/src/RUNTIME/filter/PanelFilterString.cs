@@ -324,7 +324,7 @@ namespace RUNTIME.Filter
 
 		private void SetFilterSigned(FilterCondition selectedValue){
 			TabPage tbPage = (TabPage)this.Parent;
-			if(selectedValue==0){
+			if(selectedValue==FilterCondition.AnyValue){
 				tbPage.Text = this._filterMapping.AliasFieldName;
 			}else{
 				tbPage.Text = "* "+ this._filterMapping.AliasFieldName;
