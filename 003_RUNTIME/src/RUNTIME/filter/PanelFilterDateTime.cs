@@ -39,9 +39,9 @@ namespace RUNTIME.Filter
 			// The InitializeComponent() call is required for Windows Forms designer support.
 			//
 			InitializeComponent();
-			DataTable udsd = new DataTable("values_table");
-			udsd.Columns.Add("value",typeof(object));
-			_selectedValues.Tables.Add(udsd);
+			DataTable valuesTable = new DataTable("values_table");
+			valuesTable.Columns.Add("value",typeof(object));
+			_selectedValues.Tables.Add(valuesTable);
 			this._oneOf.PrimaryKey = new DataColumn[]{this._oneOf.Columns.Add("value",typeof(object))};
 			this._oneOf.Columns.Add("display",typeof(string));
 			lstOneOf.DataSource = this._oneOf;
@@ -458,8 +458,8 @@ namespace RUNTIME.Filter
 		{
 			get
 			{
-				byte codition = byte.Parse("0"+cmbCondition.SelectedValue);
-				FilterCondition x = (FilterCondition) codition ;
+				byte condition = byte.Parse("0"+cmbCondition.SelectedValue);
+				FilterCondition x = (FilterCondition) condition ;
 				return x;
 			}
 		}
