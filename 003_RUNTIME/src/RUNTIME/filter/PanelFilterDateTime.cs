@@ -715,7 +715,7 @@ namespace RUNTIME.Filter
 			}
 			set
 			{
-				object[] reserved = (object[]) value;
+				object[] reserved = value;
 				if (CRuntime.IsValidArray(reserved))
 					this.cmbType.SelectedValue = byte.Parse("0"+reserved[0]);
 			}
