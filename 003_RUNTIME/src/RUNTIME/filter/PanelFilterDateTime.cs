@@ -253,7 +253,7 @@ namespace RUNTIME.Filter
 			this.DockPadding.Top = 2;
 			this.Name = "PanelFilterDateTime";
 			this.Size = new System.Drawing.Size(394, 193);
-			this.Load += new System.EventHandler(this.PanelFilterString_Load);
+			this.Load += new System.EventHandler(this.PanelFilterDateTime_Load);
 			this.panel1.ResumeLayout(false);
 			this.panelEqual.ResumeLayout(false);
 			this.panelOneOf.ResumeLayout(false);
@@ -276,7 +276,7 @@ namespace RUNTIME.Filter
 			}
 		}
 
-		private void PanelFilterString_Load(object sender, System.EventArgs e)
+		private void PanelFilterDateTime_Load(object sender, System.EventArgs e)
 		{
 			if (DesignMode) return;
 

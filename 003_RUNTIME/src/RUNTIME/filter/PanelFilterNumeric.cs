@@ -237,7 +237,7 @@ namespace RUNTIME.Filter
 			this.DockPadding.Top = 2;
 			this.Name = "PanelFilterNumeric";
 			this.Size = new System.Drawing.Size(394, 193);
-			this.Load += new System.EventHandler(this.PanelFilterString_Load);
+			this.Load += new System.EventHandler(this.PanelFilterNumeric_Load);
 			this.panel1.ResumeLayout(false);
 			this.panelEqual.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.txtNumericValue)).EndInit();
@@ -253,7 +253,7 @@ namespace RUNTIME.Filter
 			get{return _filterMapping;}
 			set{_filterMapping = value;}
 		}
-		private void PanelFilterString_Load(object sender, System.EventArgs e)
+		private void PanelFilterNumeric_Load(object sender, System.EventArgs e)
 		{
 			if (this.DesignMode) return;
 			CFilter _Filter = new CFilter();
