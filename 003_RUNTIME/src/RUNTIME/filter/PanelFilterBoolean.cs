@@ -237,9 +237,9 @@ namespace RUNTIME.Filter
 		{
 			CFilter cfilter = new CFilter();
 
-            object value = (bool)(this.cmbEqualTo.SelectedValue) == true? FilterCondition.NotEqualTo : FilterCondition.EqualTo;
+            FilterCondition condition = (bool)this.cmbEqualTo.SelectedValue == true? FilterCondition.NotEqualTo : FilterCondition.EqualTo;
 
-			return cfilter.GetValue( _filterMapping, (FilterCondition)value, aliasedField, aliasedTable, 0 );
+			return cfilter.GetValue( _filterMapping, condition, aliasedField, aliasedTable, 0 );
 		}
 
 		public void SetCondition(FilterCondition filterCondition)
