@@ -50,17 +50,17 @@ namespace RUNTIME.BROWSE
         {
             get
             {
-                string x = BrowseScriptEncapsulated;
+                string script = BrowseScriptEncapsulated;
 
-                string y = "";
-                y += _ConditionFixed != "" ? " WHERE (" + _ConditionFixed + ")" : "";
-                if (y != "") y += _ConditionAdditional != "" ? " AND (" + _ConditionAdditional + ")" : "";
-                else y += _ConditionAdditional != "" ? " WHERE (" + _ConditionAdditional + ")" : "";
+                string whereClause = "";
+                whereClause += _ConditionFixed != "" ? " WHERE (" + _ConditionFixed + ")" : "";
+                if (whereClause != "") whereClause += _ConditionAdditional != "" ? " AND (" + _ConditionAdditional + ")" : "";
+                else whereClause += _ConditionAdditional != "" ? " WHERE (" + _ConditionAdditional + ")" : "";
 
-                string z = "";
-                z += _SortBy != "" ? " ORDER BY " + _SortBy : "";
+                string orderByClause = "";
+                orderByClause += _SortBy != "" ? " ORDER BY " + _SortBy : "";
 
-                return (x + y + z).Trim();
+                return (script + whereClause + orderByClause).Trim();
             }
         }
 
