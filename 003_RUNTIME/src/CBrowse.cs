@@ -547,7 +547,7 @@ namespace RUNTIME.BROWSE2
       if(_selection == null) _selection = new DataTable();
       foreach(Column c in fgBrowse.Cols)
       {
-         _selection.Columns.Add(c.Name, ((RowCol) c).DataType);
+         _selection.Columns.Add(c.Name, c.DataType);
       }
 
       //create rows in _selection
