@@ -294,11 +294,11 @@ namespace RUNTIME.INHERITANCE
                     }
                 case enmDetailButtonIndex.WGESaveClose:
                     {
-                        if (DataValidation != null) withNoErr = (Boolean)DataValidation(enmFormDetailMode.WGENew);
+                        if (DataValidation != null) withNoErr = DataValidation(enmFormDetailMode.WGENew);
                         if (withNoErr && SaveData != null)
                         {
                             CConnection.BeginTrans();
-                            try { withNoErr = (Boolean)SaveData(); }
+                            try { withNoErr = SaveData(); }
                             catch { CConnection.CloseTrans(false); throw; }
                             withNoErr = CConnection.CloseTrans(withNoErr) && withNoErr;
                             if (withNoErr)
@@ -313,11 +313,11 @@ namespace RUNTIME.INHERITANCE
                 case enmDetailButtonIndex.WGESaveNew:
                     {
                         if (DataValidation != null)
-                            withNoErr = (Boolean)DataValidation(enmFormDetailMode.WGENew);
+                            withNoErr = DataValidation(enmFormDetailMode.WGENew);
                         if (withNoErr && SaveData != null)
                         {
                             CConnection.BeginTrans();
-                            try { withNoErr = (Boolean)SaveData(); }
+                            try { withNoErr = SaveData(); }
                             catch { CConnection.CloseTrans(false); throw; }
                             withNoErr = CConnection.CloseTrans(withNoErr) && withNoErr;
                             if (withNoErr)
