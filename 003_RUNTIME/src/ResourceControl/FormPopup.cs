@@ -76,10 +76,8 @@ namespace RUNTIME.INHERITANCE
 
 		public void showPopup(Rectangle rectangle)
 		{
-			Rectangle rect = rectangle;
-
-			Point posisi = new Point(rect.X, rect.Y + rect.Height);
-			Location = getLocationToWorkingArea(posisi, rect);
+			Point posisi = new Point(rectangle.X, rectangle.Y + rectangle.Height);
+			Location = getLocationToWorkingArea(posisi, rectangle);
 			Show();
 		}
 
