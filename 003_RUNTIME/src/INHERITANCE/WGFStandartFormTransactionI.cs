@@ -361,14 +361,14 @@ namespace RUNTIME.INHERITANCE
 
     private void SaveProc()
     {
-      bool success = false;
+      bool failed = false;
 
-      if (ValidateInput != null) success = !ValidateInput();
-      if (!success && AssignToBO != null) success = !AssignToBO();
+      if (ValidateInput != null) failed = !ValidateInput();
+      if (!failed && AssignToBO != null) failed = !AssignToBO();
 
-      if (!success && SaveData != null) success = !SaveData();
+      if (!failed && SaveData != null) failed = !SaveData();
 
-      if (success) return;
+      if (failed) return;
 
       DialogResult xRes = CRuntime.MsgConfirm(this.MSG_CREATE_ANOTHER, this.Text, MessageBoxButtons.YesNo);
 
@@ -383,11 +383,11 @@ namespace RUNTIME.INHERITANCE
 
     private void UpdateProc()
     {
-      bool success = false;
+      bool failed = false;
 
-      if (ValidateInput != null) success = !ValidateInput();
-      if (!success && AssignToBO != null) success = !AssignToBO();
-      if (!success && UpdateData != null) success = !UpdateData();
+      if (ValidateInput != null) failed = !ValidateInput();
+      if (!failed && AssignToBO != null) failed = !AssignToBO();
+      if (!failed && UpdateData != null) failed = !UpdateData();
     }
 	}
 }
