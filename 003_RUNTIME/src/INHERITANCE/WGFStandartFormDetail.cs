@@ -212,7 +212,7 @@ namespace RUNTIME.INHERITANCE
 
 		private void ExecuteAction(enmDetailButtonIndex prmBrowseButtonIndex)
 		{
-			bool slt = true;
+			bool result = true;
 			switch(prmBrowseButtonIndex)
 			{				
 				case enmDetailButtonIndex.WGEClose:
@@ -221,19 +221,19 @@ namespace RUNTIME.INHERITANCE
 				case enmDetailButtonIndex.WGESave:
 					CRuntime.MsgInfo("Save");
 					if (DataValidation != null)
-						slt = DataValidation(enmFormDetailMode.WGENew);
-					if(slt) {
+						result = DataValidation(enmFormDetailMode.WGENew);
+					if(result) {
 						if (SaveData != null)
-							slt = SaveData();
+							result = SaveData();
 					}
 					break;
 				case enmDetailButtonIndex.WGEUpdate:
 					CRuntime.MsgInfo("Update");
 					if (DataValidation != null)
-						slt = DataValidation(enmFormDetailMode.WGEEdit);
-					if(slt) {
+						result = DataValidation(enmFormDetailMode.WGEEdit);
+					if(result) {
 						if (UpdateData != null)
-							slt = UpdateData();
+							result = UpdateData();
 					}
 					break;
 			}
