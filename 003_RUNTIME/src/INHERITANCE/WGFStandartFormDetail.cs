@@ -210,10 +210,10 @@ namespace RUNTIME.INHERITANCE
 			SwitchToolbar(FormDetailMode);
 		}
 
-		private void ExecuteAction(enmDetailButtonIndex prmBrowseButtonIndex)
+		private void ExecuteAction(enmDetailButtonIndex prmDetailButtonIndex)
 		{
 			bool result = true;
-			switch(prmBrowseButtonIndex)
+			switch(prmDetailButtonIndex)
 			{				
 				case enmDetailButtonIndex.WGEClose:
 					this.Close();

@@ -280,12 +280,12 @@ namespace RUNTIME.INHERITANCE
         /// <summary>
         /// Control Mapper For Detail Mode
         /// </summary>
-        /// <param name="prmBrowseButtonIndex">Action index</param>
-        protected virtual void ExecuteAction(enmDetailButtonIndex prmBrowseButtonIndex)
+        /// <param name="prmDetailButtonIndex">Action index</param>
+        protected virtual void ExecuteAction(enmDetailButtonIndex prmDetailButtonIndex)
         {
             Boolean withNoErr = true;
 
-            switch (prmBrowseButtonIndex)
+            switch (prmDetailButtonIndex)
             {
                 case enmDetailButtonIndex.WGEClose:
                     {
