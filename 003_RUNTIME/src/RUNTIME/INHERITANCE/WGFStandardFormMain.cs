@@ -387,7 +387,7 @@ namespace RUNTIME.INHERITANCE
 			this.Name = "WGFStandartFormMain";
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.WGFStandartFormMain_Closing);
-			this.Load += new System.EventHandler(this.WG_StandartFormMain_Load);
+			this.Load += new System.EventHandler(this.WGFStandartFormMain_Load);
 			((System.ComponentModel.ISupportInitialize)(this.stbAppName)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.stbConnectionInfo)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.stbDateTime)).EndInit();
@@ -398,7 +398,7 @@ namespace RUNTIME.INHERITANCE
 		}
 		#endregion
 
-		private void WG_StandartFormMain_Load(object sender, System.EventArgs e)
+		private void WGFStandartFormMain_Load(object sender, System.EventArgs e)
 		{
 			if (!DesignMode)
 			{
