@@ -211,7 +211,7 @@ namespace RUNTIME.INHERITANCE
             this.ClientSize = new System.Drawing.Size(788, 483);
             this.MinimumSize = new System.Drawing.Size(0, 0);
             this.Name = "WGFStandartFormRecreate";
-            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.WGFStandartFormDetail_KeyDown);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.WGFStandartFormRecreate_KeyDown);
             this.Activated += new System.EventHandler(this.WGFStandartFormRecreate_Activated);
             this.panelTop.ResumeLayout(false);
             this.panelToolBar.ResumeLayout(false);
@@ -236,7 +236,7 @@ namespace RUNTIME.INHERITANCE
         /// <summary>
         /// Keyboard Event Handler For Detail Form
         /// </summary>
-        private void WGFStandartFormDetail_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        private void WGFStandartFormRecreate_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
         }
 
