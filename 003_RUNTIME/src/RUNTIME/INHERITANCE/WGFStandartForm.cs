@@ -27,16 +27,16 @@ namespace RUNTIME.INHERITANCE {
 
 		#region Procedure Event
 		public delegate void ProcedureBoolHandler(ref bool value);
-		ProcedureBoolHandler d;
+		ProcedureBoolHandler _onShowBannerChange;
 		/// <summary>
 		/// Dijalankan jika Property ShowBanner berubah (Protected Internal)
 		/// </summary>
 		[Category("Additional"), Description("Dijalankan jika Property ShowBanner berubah (Protected Internal)")]
 		public event ProcedureBoolHandler OnShowBannerChange {
 			[MethodImpl(MethodImplOptions.Synchronized)]            
-			add {d+=value;}
+			add {_onShowBannerChange+=value;}
 			[MethodImpl(MethodImplOptions.Synchronized)]            
-			remove {d-=value;}
+			remove {_onShowBannerChange-=value;}
 		}
 		#endregion
 
@@ -68,7 +68,7 @@ namespace RUNTIME.INHERITANCE {
 			set { 
 				_showBanner = value; 
 				this.panelTop.Visible = this._showBanner;
-				if(d!=null) d(ref this._showBanner);
+				if(_onShowBannerChange!=null) _onShowBannerChange(ref this._showBanner);
 				this.Invalidate();
 			}
 		}
