@@ -1488,16 +1488,14 @@ namespace db2Text {
 			sequences.Sort();
 			for (int i=0;i<sequences.Count;i++) {
 				int index = (int)sequences[i];
-				if (ht1.Contains(index)) {
-					if (fieldName != "") { fieldName += ", "; }
-					string theValue = "" + ht1[index];
-					fieldName += theValue;
+				if (fieldName != "") { fieldName += ", "; }
+				string theValue = "" + ht1[index];
+				fieldName += theValue;
 
-					string theSort = "" + ht2[index];
-					if (theSort != "") {
-						if (sort != "") { sort += ", "; }
-						sort += theSort;
-					}
+				string theSort = "" + ht2[index];
+				if (theSort != "") {
+					if (sort != "") { sort += ", "; }
+					sort += theSort;
 				}
 			}
 
